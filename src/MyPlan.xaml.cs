@@ -1,0 +1,5 @@
+namespace StudyPlanner.Views;
+
+public partial class MyPlan : ContentPage
+{
+}

@@ -1,0 +1,6 @@
+namespace StudyPlanner.Messages
+{
+    public class GeneratorFinishedMessage
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace StudyPlanner.Messages
+{
+    public class HomePagePriorityClickMessage
+    {
+    }
+
+}

@@ -1,0 +1,8 @@
+namespace StudyPlanner.Messages
+{
+    public class HomePageSubjectsClickMessage
+    {
+    }  
+    
+
+}

@@ -1,0 +1,10 @@
+namespace StudyPlanner
+{
+    public interface ISubjectImporter
+    {
+        string Test();
+        bool IsMyExamsInstalledAndReady();
+        void ImportFromMyExams();
+
+    }
+}

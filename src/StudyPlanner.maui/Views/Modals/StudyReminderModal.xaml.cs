@@ -1,0 +1,27 @@
+using StudyPlanner;
+
+namespace StudyPlanner.Views.Modals;
+
+public partial class StudyReminderModal
+{
+    private MainPage RootPage => Application.Current.MainPage as MainPage;
+
+    public StudyReminderModal()
+    {
+        InitializeComponent();
+    }
+
+    private async void LoadHistory(object sender, EventArgs e)
+    {
+        await MainThread.InvokeOnMainThreadAsync(async () =>
+        {
+            await Mopups.Services.MopupService.Instance.PopAsync(false);
+            await RootPage.NavigateFromMenu(8);
+        });
+    }
+
+    void CloseModal(object sender, EventArgs e)
+    {
+        Mopups.Services.MopupService.Instance.PopAsync(false);
+    }
+}

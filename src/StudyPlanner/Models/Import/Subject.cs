@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace StudyPlanner.Models.Import
+{
+	public class Subject
+	{
+		public string subjectName { get; set; }
+		public List<Exam> exams { get; set; }
+		public Subject()
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace StudyPlanner.Utils
+{
+    public interface ISystemSound
+    {
+        void PlaySystemSound();
+    }
+}
