@@ -3,7 +3,6 @@ using Microsoft.Maui.Storage;
 using Microsoft.Maui.Controls.Platform;
 using Plugin.LocalNotification;
 using Plugin.LocalNotification.EventArgs;
-using StudyPlanner.Constants;
 using StudyPlanner.Views;
 
 namespace StudyPlanner

@@ -1,7 +1,6 @@
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls;
 using Plugin.LocalNotification;
-using StudyPlanner.Constants;
 using StudyPlanner.Models.Entities;
 using StudyPlanner.Services;
 using StudyPlanner.Utils;

@@ -1,9 +1,7 @@
 using CommunityToolkit.Maui.Core.Primitives;
 using FluentValidation.Results;
 using Plugin.LocalNotification;
-using StudyPlanner.Models.ENums;
 using StudyPlanner.Models.Entities;
-using StudyPlanner.Models.Messages;
 using StudyPlanner.Models.Validators;
 using StudyPlanner.Services;
 using StudyPlanner.ViewModels;

@@ -1,6 +1,5 @@
 using Plugin.Maui.CalendarStore;
 using StudyPlanner.Models;
-using StudyPlanner.Models.Daos;
 using StudyPlanner.Models.Entities;
 
 namespace StudyPlanner.Services;

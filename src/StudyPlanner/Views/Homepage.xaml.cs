@@ -17,6 +17,7 @@ public partial class Homepage : ContentPage
     public Homepage()
     {
         InitializeComponent();
+        ListViewMenu.ItemTemplate = LoadDataTemplate();
         BindingContext = viewModel = new HomepageViewModel();
         NavigationPage.SetHasBackButton(this, false);
         NavigationPage.SetHasNavigationBar(this, true);

@@ -109,14 +109,14 @@ namespace StudyPlanner.Views
 
 						Microsoft.Maui.Controls.Device.InvokeOnMainThreadAsync(async () =>
 						{
-							await Navigation.PushModalAsync(new NavigationPage(new PrivacyPolicyPageNew()));
+							await Navigation.PushModalAsync(new NavigationPage(new PrivacyPolicyPage()));
 						});
 						break;
 					case MenuItemType.Accessibility:
 
 						Microsoft.Maui.Controls.Device.InvokeOnMainThreadAsync(async () =>
 						{
-							await Navigation.PushModalAsync(new NavigationPage(new AccessibilityPageNew()));
+							await Navigation.PushModalAsync(new NavigationPage(new AccessibilityPage()));
 
 						});
 						break;

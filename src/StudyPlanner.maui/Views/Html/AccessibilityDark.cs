@@ -12,7 +12,6 @@ namespace StudyPlanner.Views.Html
     using System.Linq;
 
     #line 2 "..\..\Views\Html\AccessibilityDark.cshtml"
-    using RazorTemplatePreprocessor.Runtime;
 
     #line default
     #line hidden

@@ -1,4 +1,3 @@
-using StudyPlanner.Constants;
 using StudyPlanner.Models.Entities;
 using StudyPlanner.Utils;
 

@@ -1,9 +1,6 @@
 using Android.Provider;
 using CommunityToolkit.Maui.Core.Extensions;
-using StudyPlanner.Content;
-using StudyPlanner.Other;
 using StudyPlanner.ViewModels;
-using StudyPlanner.Views.Content;
 using System;
 
 

@@ -1,6 +1,4 @@
 using CommunityToolkit.Maui.Core.Extensions;
-using StudyPlanner.Helpers;
-using StudyPlanner.Helpers.IOC;
 using StudyPlanner.Models.Entities;
 using StudyPlanner.ViewModels;
 

@@ -1,9 +1,7 @@
 using System.Globalization;
 using Microsoft.Maui.Controls.Xaml;
 using StudyPlanner.Utils;
-using StudyPlanner.Constants;
 using StudyPlanner.Services;
-using StudyPlanner.Resources.Strings;
 using System.Runtime.CompilerServices;
 using FluentValidation;
 

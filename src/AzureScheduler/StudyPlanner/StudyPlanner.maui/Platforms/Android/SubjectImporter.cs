@@ -13,7 +13,6 @@ using SQLite;
 using StudyPlanner.Models;
 using StudyPlanner.Models.Import;
 using StudyPlanner.Services;
-using StudyPlanner.Services.Generator;
 using StudyPlanner.ViewModels;
 using StudyPlanner.Views;
 using Math = System.Math;
