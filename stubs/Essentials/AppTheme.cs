@@ -1,0 +1,10 @@
+// Stands in for Microsoft.Maui.Essentials' AppTheme.
+namespace Microsoft.Maui.ApplicationModel
+{
+    public enum AppTheme
+    {
+        Unspecified,
+        Light,
+        Dark
+    }
+}
