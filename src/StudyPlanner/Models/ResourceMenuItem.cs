@@ -1,0 +1,9 @@
+namespace StudyPlanner.Models
+{
+    public class ResourceMenuItem
+    {
+        public string Title { get; set; }
+
+        public string Url { get; set; }
+    }
+}

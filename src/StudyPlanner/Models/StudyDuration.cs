@@ -1,0 +1,9 @@
+namespace StudyPlanner.Models
+{
+    public class StudyDuration
+    {
+        public string Label { get; set; }
+
+        public int Minutes { get; set; }
+    }
+}
