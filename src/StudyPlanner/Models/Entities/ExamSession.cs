@@ -139,7 +139,7 @@ namespace StudyPlanner.Models.Entities
             {
                 TimeSpan sessionLength = TimeSpan.FromMinutes(StudyLength);
                 if(sessionLength < TimeSpan.FromHours(1)) { return sessionLength.ToString(@"mm\m"); } 
-                return sessionLength.ToString(@"h\hr\ mm\m");
+                return sessionLength.ToString(@"h\h\r\ mm\m");
             }
         }
 
@@ -150,7 +150,7 @@ namespace StudyPlanner.Models.Entities
             {
                 TimeSpan sessionLength = TimeSpan.FromMinutes(StudyLength);
                 if (sessionLength < TimeSpan.FromHours(1)) { return sessionLength.ToString(@"mm\m"); }
-                return sessionLength.ToString(@"h\hr\ mm\m");
+                return sessionLength.ToString(@"h\h\r\ mm\m");
             }
         }
 

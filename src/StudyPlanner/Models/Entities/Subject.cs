@@ -111,7 +111,7 @@ namespace StudyPlanner.Models.Entities
                 TimeSpan sessionLength = TimeSpan.FromMinutes(PreferredSessionLength);
                 if (sessionLength == TimeSpan.FromMinutes(0)) { return "Automatic"; }
                 if (sessionLength < TimeSpan.FromHours(1)) { return sessionLength.ToString(@"mm\m"); }
-                return sessionLength.ToString(@"h\hr\ mm\m");
+                return sessionLength.ToString(@"h\h\r\ mm\m");
             }
         }
     }
