@@ -42,6 +42,7 @@ namespace StudyPlanner
             builder.Services.AddSingleton<ICalendarStore>(CalendarStore.Default);
 
             builder.Services.AddSingleton<IFirebaseEventTracker, FirebaseEventTracker>();
+            builder.Services.AddSingleton<Utils.ISystemSound, SystemSound>();
             builder.Services.AddScoped<ISubjectImporter, SubjectImporter>();
 
 
