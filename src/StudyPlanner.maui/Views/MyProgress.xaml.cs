@@ -11,7 +11,8 @@ using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Storage;
 using StudyPlanner.Models;
-using StudyPlanner.Repository;
+using StudyPlanner.ViewModels;
+using StudyPlanner.Views.Html;
 
 namespace StudyPlanner.Views
 {
@@ -23,10 +24,18 @@ namespace StudyPlanner.Views
         CollectionView WeeklyView = null!;
         CollectionView MonthlyView = null!;
         CollectionView TotalView = null!;
+        MyProgressViewModel viewModel;
 
         public MyProgress()
         {
             InitializeComponent();
+            BindingContext = viewModel = ServiceHelper.GetService<MyProgressViewModel>();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await viewModel.Refresh();
         }
 
         void InitializeComponent()
@@ -55,8 +64,8 @@ namespace StudyPlanner.Views
             NavigationPage.SetTitleView(this, titleView);
 
             WeeklyTab = new BoxView();
-            MonthlyTab = new BoxView();
-            TotalTab = new BoxView();
+            MonthlyTab = new BoxView { IsVisible = false };
+            TotalTab = new BoxView { IsVisible = false };
 
             var tabGrid = new Grid
             {
@@ -144,6 +153,12 @@ namespace StudyPlanner.Views
             return view;
         }
 
+        object LoadWeeklyItem() => new ProgressItemTemplate().LoadDataTemplate();
+
+        object LoadMonthlyItem() => new ProgressItemTemplate().LoadDataTemplate();
+
+        object LoadTotalItem() => new ProgressItemTemplate().LoadDataTemplate();
+
         static object? FindResource(string key)
         {
             object? value = null;
@@ -151,44 +166,40 @@ namespace StudyPlanner.Views
             return value;
         }
 
-        void Export(object? sender, EventArgs e)
+        async void Export(object? sender, EventArgs e)
         {
-            string header = "Day,Task,Subject,Chapter,";
-            string weeklyData = ConvertIntoCsv(WeeklyView.ItemsSource);
-            string monthlyData = ConvertIntoCsv(MonthlyView.ItemsSource);
-            string totalData = ConvertIntoCsv(TotalView.ItemsSource);
-            string finalData = $"{header}\nWeekly\n{weeklyData}\nMonthly\n{monthlyData}\nTotal\n{totalData}";
-            Export(finalData);
-        }
+            ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.EXPORT_MYPROGRESS_FROM_MYPROGRESS_PAGE);
 
-        void Export(string fileString)
-        {
-            string path = Path.Combine(FileSystem.CacheDirectory, "Data.csv");
-            File.WriteAllText(path, fileString);
-            _ = Share.RequestAsync(new ShareFileRequest
-            {
-                Title = "Export study plan data",
-                File = new ShareFile(path)
-            });
-        }
+            var data = await viewModel.DataStore.GetTotalProgress();
 
-        string ConvertIntoCsv(object itemSource)
-        {
-            var progress = (IEnumerable<UserProgress>)itemSource;
-            var data = new StringBuilder();
-            foreach (var _progress in progress)
+            var template = new MyProgressHtml { Model = data };
+            var html = template.GenerateString();
+
+            var message = new EmailMessage
             {
-                if (string.IsNullOrEmpty(_progress.Subtask)) continue;
-                string _row = $"{_progress.Date},\"{_progress.Task}\",\"{_progress.Subject}\",\"{_progress.Subtask}\"";
-                data.AppendLine(_row);
+                Subject = "Study Progress Export",
+                Body = "I've generated my study progress using the ELNORIO MyStudyPlan app.",
+            };
+
+            var filename = "studyplanprogress.html";
+            var file = Path.Combine(FileSystem.CacheDirectory, filename);
+            if (File.Exists(file))
+            {
+                File.Delete(file);
             }
-            return data.ToString();
+
+            File.WriteAllText(file, html);
+
+            message.Attachments.Add(new EmailAttachment(file, "text/html"));
+
+            await Email.ComposeAsync(message);
         }
 
         void showWeekly(object sender, TappedEventArgs e)
         {
             if (!WeeklyTab.IsVisible)
             {
+                ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.MYPROGRESS_WEEKLY_PAGE_OPENED);
                 WeeklyTab.IsVisible = true;
                 WeeklyView.IsVisible = true;
                 MonthlyTab.IsVisible = false;
@@ -202,6 +213,7 @@ namespace StudyPlanner.Views
         {
             if (!MonthlyTab.IsVisible)
             {
+                ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.MYPROGRESS_MONTHLY_PAGE_OPENED);
                 MonthlyTab.IsVisible = true;
                 MonthlyView.IsVisible = true;
                 WeeklyView.IsVisible = false;
@@ -215,6 +227,7 @@ namespace StudyPlanner.Views
         {
             if (!TotalTab.IsVisible)
             {
+                ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.MYPROGRESS_TOTAL_PAGE_OPENED);
                 TotalTab.IsVisible = true;
                 TotalView.IsVisible = true;
                 WeeklyTab.IsVisible = false;

@@ -1,6 +1,4 @@
 using CommunityToolkit.Maui;
-using CommunityToolkit.Maui.Alerts;
-using CommunityToolkit.Maui.Storage;
 using StudyPlanner.Models;
 
 namespace StudyPlanner.Views;
@@ -10,110 +8,12 @@ namespace StudyPlanner.Views;
 /// </summary>
 public partial class Step3Availability : ContentPage
 {
-	private Student user = Helpers.User;
-
-    public Step3Availability()
-    {
-        InitializeComponent();
-        BindSlider();
-
-        BindableLayout.SetItemTemplate(personalEventModel, LoadDataTemplate());
-    }
-
-    /// <summary>
-    /// This function is async cause Alert have to show before redirecting,
-    /// If async would not be implemented redirection will be before Alert fetch
-    /// </summary>
-    /// <param name="sender"></param>
-    /// <param name="e"></param>
-    private async void ToStep4_Click(object sender, EventArgs e)
-	{
-		if (user.PeriodsClassic.Count == 0)
-		{
-			var toast = Toast.Make("Exam period must be entered!", CommunityToolkit.Maui.Core.ToastDuration.Long);
-			await toast.Show();
-        }
-        else
-		{
-			// Save data
-			await user.UpdateAsync();
-			await Helpers.SyncService.SubmitDirtyAsync();
-			await user.Plan.RefreshDataAsync();
-			await user.Plan.SavePlanToDatabase();
-
-			Navigation.InsertPageBefore(Step4Priorities.GetInstance(), this);
-            await Shell.Current.GoToAsync("..");
-        }
-	}
-
-	private void AddExamPeriodBtn_Clicked(object sender, EventArgs e)
-	{
-		Navigation.PushModalAsync(new PopupExamPeriod());
-	}
-
-    private void AddPersonalEventBtn_Clicked(object sender, EventArgs e)
-    {
-        Navigation.PushModalAsync(new PopupPersonalEvent());
-    }
-
-    /// <summary>
-    /// Because of C# restrictions we can't define default slider value(from database)
-    /// on Slider start so we have to define sliders in C# and bind them to some function
-    /// </summary>
-    public void BindSlider() 
-	{
-        float weeklyStudyHours = user.WeeklyStudyHours;
-        setSliderValue(weeklyStudyHours);
-
-        static (int hours, int minutes) getSlidersValue(float weeklyStudyHours)
-        {
-            int hours = (int)weeklyStudyHours;
-            int minutes = (int)((weeklyStudyHours - hours) * 60);
-            return (hours, minutes);
-        }
-
-        void setSliderValue(float h)
-        {
-            var (hours, minutes) = getSlidersValue(h);
-            hoursSlider.Value = hours;
-            minutesSlider.Value = minutes;
-            hoursValue.Text = hours.ToString();
-            minutesValue.Text = minutes.ToString();
-        }
-    }
-
-	/// <summary>
-	/// Get value of sliders and update local data
-	/// </summary>
-    public void getWeeklyStudyHour()
-    {
-        user.WeeklyStudyHours = (float)hoursSlider.Value + ((float)minutesSlider.Value / 60);
-    }
-
-	private void itemDeleteClick(object sender, EventArgs e)
-	{
-        var button = (Button)sender;
-        if (button.CommandParameter is StudentHasPeriodClassic period)
-		{
-			user.PeriodsClassic.Remove(period);
-        }
-    }
-
-    private void itemPersonalEventClick(object sender, EventArgs e)
-    {
-        var button = (Button)sender;
-        if (button.CommandParameter is PersonalEvent personalEvent)
-        {
-            Navigation.PushModalAsync(new PopupPersonalEvent(personalEvent));
-        }
-    }
-
     #region GenerateTemplate
 
     private object FindStaticResource(string key) =>
         Resources.TryGetValue(key, out var value) ? value : Application.Current.Resources[key];
 
-    private DataTemplate LoadDataTemplate() => new DataTemplate(() =>
+    private object LoadDataTemplate()
     {
         IValueConverter inverter = (IValueConverter)FindStaticResource("inverter");
 
@@ -279,7 +179,7 @@ public partial class Step3Availability : ContentPage
         grid.Children.Add(HourStepLabel);
 
         return new ViewCell { View = grid };
-    });
+    }
 
     #endregion
 }

@@ -7,7 +7,6 @@ using StudyPlanner.Models;
 using StudyPlanner.Models.Entities;
 using StudyPlanner.Utils;
 using StudyPlanner.ViewModels;
-using StudyPlanner.Views.Components;
 using StudyPlanner.Views.Html;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.Communication;
