@@ -29,7 +29,10 @@ namespace Mopups.Services
 {
     public static class MopupService
     {
-        public static Mopups.Interfaces.IPopupNavigation Instance { get; } = new PopupNavigation();
+        public static Mopups.Interfaces.IPopupNavigation Instance { get; private set; } = new PopupNavigation();
+
+        // Stand-in hook: a new device has no popups shown.
+        public static void Reset() => Instance = new PopupNavigation();
     }
 
     sealed class PopupNavigation : Mopups.Interfaces.IPopupNavigation
