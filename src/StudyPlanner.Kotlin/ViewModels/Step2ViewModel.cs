@@ -38,6 +38,9 @@ namespace StudyPlanner.ViewModels
 
         public ICommand TabButtonPressed { get; }
 
+        public string NoSubjectsTitle => Constants.noSubjectsTitle;
+        public string NoSubjectsContent => Constants.noSubjectsContent;
+
         public Step2ViewModel()
         {
             Title = "Priorities";
