@@ -71,6 +71,7 @@ public sealed class TestApp
 
     public async Task Menu(Models.MenuItemType item)
     {
+        SynchronizationContext.SetSynchronizationContext(context);
         await Main.NavigateFromMenu((int)item);
         await Settle();
     }
@@ -80,6 +81,7 @@ public sealed class TestApp
     {
         var method = page.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             ?? throw new MissingMethodException(page.GetType().Name, handler);
+        SynchronizationContext.SetSynchronizationContext(context);
         var parameters = method.GetParameters();
         var values = parameters.Length == 0 ? [] : new object?[] { sender ?? page, args ?? EventArgs.Empty };
         var result = method.Invoke(page, values);
@@ -96,6 +98,14 @@ public sealed class TestApp
     public Services.SQLiteDataStore Data => ServiceHelper.GetService<Services.SQLiteDataStore>();
 
     public List<string> Events => Firebase.Analytics.FirebaseAnalytics.Logged.Select(e => e.Name).ToList();
+
+    /// <summary>Does what the device does (a notification tap, a message...), as a tap would, and lets the app's work settle.</summary>
+    public async Task Run(Action action)
+    {
+        SynchronizationContext.SetSynchronizationContext(context);
+        action();
+        await Settle();
+    }
 
     /// <summary>Waits until the app's asynchronous work (async void handlers and what they await) has finished.</summary>
     public Task Settle() => context.Settle();
