@@ -45,7 +45,8 @@ public class PlanGenerater
         {
             valuses.Add(new HashObject { id = studyBlock.Id.Value , range = (studyBlock.EndDateTime - studyBlock.StartDateTime).TotalSeconds , num = studyBlock.StudyPerWeek });
         }
-        int hash = Newtonsoft.Json.JsonConvert.SerializeObject(valuses).GetHashCode();
+        // string.GetHashCode differs from one run of the app to the next: the stored hash must not
+        int hash = BitConverter.ToInt32(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(valuses))));
         return hash; 
     }
 
