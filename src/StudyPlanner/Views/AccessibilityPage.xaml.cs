@@ -34,7 +34,7 @@ public partial class AccessibilityPage : ContentPage
     protected override void OnAppearing()
     {
         base.OnAppearing();
-        ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.PRIVACY_POLICY_OPENED_FROM_HAMBURGER);
+        ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.ACCESSIBILITY_PAGE_OPENED);
     }
 
     private async void OnNavigating(object sender, WebNavigatingEventArgs e)
