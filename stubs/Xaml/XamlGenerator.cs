@@ -23,7 +23,7 @@ public sealed class XamlGenerator : IIncrementalGenerator
     const string ToolkitNs = "http://schemas.microsoft.com/dotnet/2022/maui/toolkit";
 
     // The events that the app's XAML files wire.
-    static readonly HashSet<string> EventNames = new() { "Clicked", "Tapped", "ItemSelected", "SelectionChanged" };
+    static readonly HashSet<string> EventNames = new() { "Clicked", "Tapped", "ItemSelected", "SelectionChanged", "RemainingItemsThresholdReached" };
 
     // The root attributes that the code-behinds read back.
     static readonly string[] RootProperties = { "Title", "IconImageSource", "BackgroundColor" };

@@ -81,6 +81,9 @@ namespace Microsoft.Maui.Controls
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
 
+        // raised on the device when the list is scrolled to within RemainingItemsThreshold items of its end
+        public event EventHandler RemainingItemsThresholdReached;
+
         public SelectionMode SelectionMode { get; set; }
 
         public object SelectedItem

@@ -172,6 +172,7 @@ namespace StudyPlanner.Models.Entities
             this.SubjectId = session.SubjectId;
             this.StudyBlockId = session.StudyBlockId;
             this.SessionDate = session.SessionDate;
+            this.calendarId = session.calendarId;
             this.StudyLength = session.StudyLength;
             this.StudiedTimeLength = session.StudiedTimeLength;
             this.Subject = session.Subject;

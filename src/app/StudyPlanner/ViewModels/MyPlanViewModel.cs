@@ -113,7 +113,6 @@ namespace StudyPlanner.ViewModels
                offset = 0;
                total = 0;
                pageSize = await FindPageSizeforGroupCount(NumberOfGroupsToDisplayAtATime,true);
-               Sessions.Clear();
 
                var subjects = await DataStore.GetSubjectsAsync();
                if (subjects.Count == 0)
@@ -187,6 +186,7 @@ namespace StudyPlanner.ViewModels
                         tmp.Add(esg);
                     }
                 
+                Sessions.Clear();
                 Sessions.AddRange(tmp);
 
             });
@@ -227,6 +227,10 @@ namespace StudyPlanner.ViewModels
             if (duds != null)
             {
                 lastDate = duds.SessionDate; // this allows for ordered pagination
+            }
+            else
+            {
+                lastDate = DateTime.Parse(lastDate).AddDays(NumberOfGroupsToDisplayAtATime).ToString("s");
             }
             var tmp = new ObservableCollection<ExamSessionGrouping>();
             IEnumerable<IGrouping<string, ExamSession>> test = items.GroupBy(item => item.SessionDateStr);

@@ -77,6 +77,12 @@ public partial class MyPlan : ContentPage {
         await Email.ComposeAsync(message);
     }
 
+    private async void LoadMore(object sender, EventArgs args) {
+        if (viewModel.Sessions.CanLoadMore && !viewModel.Sessions.IsLoadingMore) {
+            await viewModel.Sessions.LoadMoreAsync();
+        }
+    }
+
     private void EditClicked(object sender, EventArgs args) {
         deleteList.Clear();
         viewModel.IsEditModeOn = true;

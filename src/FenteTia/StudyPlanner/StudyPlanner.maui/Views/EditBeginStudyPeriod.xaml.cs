@@ -6,7 +6,7 @@ namespace StudyPlanner.Views;
 public partial class EditBeginStudyPeriod : ContentPage
 {
     private readonly EditBeginStudyPeriodViewModel viewModel;
-    public EditBeginStudyPeriod(ExamSession examSession, bool showTimeStudied = true)
+    public EditBeginStudyPeriod(ExamSession examSession, bool showTimeStudied = false)
     {
         InitializeComponent();
         this.BindingContext = viewModel = new EditBeginStudyPeriodViewModel(examSession, showTimeStudied);
