@@ -31,6 +31,7 @@ public partial class Step2Priority : ContentPage
     {
         base.OnDisappearing();
         await savePriorities();
+        MessagingCenter.Send<ContentPage>(this, Events.REFRESH);
     }
 
     private async Task savePriorities()

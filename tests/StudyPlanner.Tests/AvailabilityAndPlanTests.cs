@@ -15,27 +15,6 @@ public class AvailabilityAndPlanTests
     static readonly DateTime Week = Today.AddDays(7 - ((int)Today.DayOfWeek + 6) % 7);
     static readonly string[] Days = { "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturaday", "Sunday" };
 
-    // After an await the test runs with no SynchronizationContext, so a handler raised by TestApp.Tap/Menu would run its
-    // async work outside TestApp's tracking and Settle could return before it ends: install TestApp's context first.
-    static SynchronizationContext Tracked(TestApp app)
-    {
-        var context = TestApp.Field<SynchronizationContext>(app, "context");
-        SynchronizationContext.SetSynchronizationContext(context);
-        return context;
-    }
-
-    static Task Tap(TestApp app, object page, string handler, EventArgs? args = null, object? sender = null)
-    {
-        Tracked(app);
-        return app.Tap(page, handler, args, sender);
-    }
-
-    static Task Menu(TestApp app, MenuItemType item)
-    {
-        Tracked(app);
-        return app.Menu(item);
-    }
-
     static async Task<TestApp> Start(params (string Name, double Priority, DateTime Exam, int Preferred)[] subjects)
     {
         var app = await TestApp.StartAsync(() =>
@@ -86,7 +65,7 @@ public class AvailabilityAndPlanTests
         {
             vm.GetType().GetProperty("SelectedStudyDuration" + day)!.SetValue(vm, Get<List<StudyDuration>>(vm, "StudyDuration").Single(d => d.Minutes == minutes));
         }
-        await Tap(app, edit, "Save_Click");
+        await app.Tap(edit, "Save_Click");
     }
 
     static int Minutes(IEnumerable<ExamSession> sessions, string? subject, DateTime day) =>
@@ -99,15 +78,15 @@ public class AvailabilityAndPlanTests
     public async Task AddsEditsAndDeletesAvailability()
     {
         var app = await Start(("Maths", 80, Today.AddDays(21), 0));
-        await Menu(app, MenuItemType.Availability);
+        await app.Menu(MenuItemType.Availability);
         var page = app.ShownAs<Step3Availability>();
         var vm = TestApp.Field<Step3ViewModel>(page, "viewModel");
         Assert.True(vm.HasNoBlocks);
         Assert.False(vm.ShowContinue);
 
-        await Tap(app, page, "AddAvailability");
+        await app.Tap(page, "AddAvailability");
         await Save(app, 60);
-        await Tap(app, page, "AddAvailability");
+        await app.Tap(page, "AddAvailability");
         await Save(app, 120, "Holiday", Week, Week.AddDays(6));
 
         var blocks = await app.Data.GetStudyBlocksAsync();
@@ -118,13 +97,13 @@ public class AvailabilityAndPlanTests
         Assert.Equal(new[] { FirebaseEvents.DEFAULT_AVAILABILTY_ADDED, FirebaseEvents.OVERRIDE_AVAILABILTY_ADDED },
             app.Events.Where(e => e.EndsWith("availability_added")));
 
-        await Tap(app, page, "OnItemSelected", new SelectedItemChangedEventArgs(vm.StudyBlocks[1], 1));
+        await app.Tap(page, "OnItemSelected", new SelectedItemChangedEventArgs(vm.StudyBlocks[1], 1));
         await Save(app, 60, "Holiday", Week, Week.AddDays(6));
         Assert.Equal(new[] { 420, 420 }, (await app.Data.GetStudyBlocksAsync()).Select(b => b.StudyPerWeek));
 
-        await Tap(app, page, "EditClicked");
-        await Tap(app, page, "itemDeleteClick", sender: new Button { CommandParameter = vm.StudyBlocks[1] });
-        await Tap(app, page, "SaveClicked");
+        await app.Tap(page, "EditClicked");
+        await app.Tap(page, "itemDeleteClick", sender: new Button { CommandParameter = vm.StudyBlocks[1] });
+        await app.Tap(page, "SaveClicked");
         Assert.Equal("Default", Assert.Single(await app.Data.GetStudyBlocksAsync()).Tag);
         Assert.Equal((false, false), (vm.IsEditModeOn, vm.EditEnabled));
     }
@@ -135,9 +114,9 @@ public class AvailabilityAndPlanTests
         var app = await Start(("Maths", 80, Today.AddDays(21), 0), ("English", 20, Today.AddDays(42), 0));
         await app.Data.InsertOrReplace(Block(30));
         await app.Data.InsertOrReplace(Block(60, Week, Week.AddDays(6)));
-        await Menu(app, MenuItemType.Availability);
+        await app.Menu(MenuItemType.Availability);
 
-        await Tap(app, app.ShownAs<Step3Availability>(), "GoToStudyPlan");
+        await app.Tap(app.ShownAs<Step3Availability>(), "GoToStudyPlan");
 
         app.ShownAs<MyPlan>();
         var sessions = await app.Data.GetExamSessions(true);
@@ -221,9 +200,9 @@ public class AvailabilityAndPlanTests
         await app.Data.InsertOrReplace(Block(30));
         await app.Data.InsertOrReplace(Block(60, Week, Week.AddDays(6)));
         await app.Data.InsertOrReplace(Block(90, Week.AddDays(6), Week.AddDays(8)));
-        await Menu(app, MenuItemType.Availability);
+        await app.Menu(MenuItemType.Availability);
 
-        await Tap(app, app.ShownAs<Step3Availability>(), "GoToStudyPlan");
+        await app.Tap(app.ShownAs<Step3Availability>(), "GoToStudyPlan");
 
         Assert.Contains(Alerts.Shown, a => a.Title == "Error" && a.Message == "Error: Overlapping StudyBlocks found.");
         app.ShownAs<Step3Availability>();
@@ -248,8 +227,8 @@ public class AvailabilityAndPlanTests
         await app.Data.InsertOrReplace(subject);
         Alerts.Answers.Enqueue(answer);
 
-        await Menu(app, MenuItemType.Availability);
-        await Menu(app, MenuItemType.Home);
+        await app.Menu(MenuItemType.Availability);
+        await app.Menu(MenuItemType.Home);
 
         Assert.Equal(asked, Alerts.Shown.Any(a => a.Title == "Warning" && a.Accept == "Yes" && a.Cancel == "Cancel"));
         Assert.Equal((planned ? 1 : 0) + (regenerated ? 1 : 0), app.Events.Count(e => e == FirebaseEvents.PLAN_GENERATED));
@@ -273,8 +252,8 @@ public class AvailabilityAndPlanTests
             await app.Data.InsertOrReplace(Block(60, Week, Week.AddDays(6)));
         }
         var before = (await app.Data.GetStudyBlocksAsync()).Count;
-        await Menu(app, MenuItemType.Availability);
-        await Tap(app, app.ShownAs<Step3Availability>(), "AddAvailability");
+        await app.Menu(MenuItemType.Availability);
+        await app.Tap(app.ShownAs<Step3Availability>(), "AddAvailability");
 
         await Save(app, 0, tag, Week.AddDays(from), Week.AddDays(to));
 

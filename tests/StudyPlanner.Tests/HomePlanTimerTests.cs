@@ -34,14 +34,6 @@ public class HomePlanTimerTests
         }
     }
 
-    // StartAsync sets its tracking context inside an async method, whose return restores the caller's: set it in the
-    // test's frame, so that Settle waits for the handlers a Tap raises
-    static TestApp Tracked(TestApp app)
-    {
-        SynchronizationContext.SetSynchronizationContext(TestApp.Field<SynchronizationContext>(app, "context"));
-        return app;
-    }
-
     static Task<TestApp> Start() => TestApp.StartAsync(() => Preferences.Set(Constants.PP_ACCEPTED, true));
 
     static async Task<Subject> AddSubject(TestApp app, string name, int examDay, params (int Day, int Length, int Studied)[] sessions)
@@ -58,7 +50,7 @@ public class HomePlanTimerTests
 
     static async Task<TestApp> StartWithGeneratedPlan()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         await AddSubject(app, "Maths", 12);
         await AddSubject(app, "English", 5);
         await app.Data.InsertOrReplace(Block(60));
@@ -83,7 +75,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task HomeShowsTodaysSessionsItsStateAndTabs()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         var hvm = TestApp.Field<object>(Home(app), "viewModel");
         Assert.True(Get<bool>(hvm, "NothingToday"));
         Assert.False(Get<bool>(hvm, "SubjectsCompleted"));
@@ -122,9 +114,9 @@ public class HomePlanTimerTests
     [InlineData(0, 0, false)]      // today's is not missed yet
     public async Task MissedSessionsBeforeTodayOpenTheReminder(int day, int studied, bool reminded)
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         await AddSubject(app, "Maths", 12, (day, 30, studied));
-        app = Tracked(await app.RestartAsync());
+        app = await app.RestartAsync();
         await Until(() => Get<List<ExamSessionGrouping>>(TestApp.Field<object>(Home(app), "viewModel"), "Sessions") != null);
         Assert.Equal(reminded, Popups<StudyReminderModal>().Any());
         if (reminded)
@@ -137,7 +129,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task MyPlanPagesTenDaysAtATimeAndMarksExamDays()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         var maths = await AddSubject(app, "Maths", 10, (0, 30, 0), (9, 30, 0), (10, 30, 0), (19, 30, 0), (45, 30, 0));
         await AddSubject(app, "English", 30, (10, 15, 0), (20, 15, 0));
         var (page, vm) = await OpenMyPlan(app);
@@ -160,7 +152,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task EditModeDeletesSessionsWithTheirRemindersAndCancelRestores()
     {
-        var app = Tracked(await StartWithGeneratedPlan());
+        var app = await StartWithGeneratedPlan();
         var (page, vm) = await OpenMyPlan(app);
         var doomed = new[] { vm.Sessions[1][0], vm.Sessions[2][0] };
         Assert.All(doomed, s => Assert.True(Reminders.ContainsKey(s.Id!.Value)));
@@ -192,7 +184,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task MyPlanOpensTodaysTimerEditsAnotherDayAndExportsByMail()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         await AddSubject(app, "Maths", 12, (0, 30, 0), (2, 30, 0));
         var other = (await app.Data.GetExamSessions(true))[1];
         other.calendarId = "event-1";
@@ -227,7 +219,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task AddToPlanSavesTheSessionWithANineOClockReminder()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         await AddSubject(app, "Maths", 12, (0, 30, 0));
         var (page, vm) = await OpenMyPlan(app);
         await app.Tap(page, "fabClick");
@@ -254,7 +246,7 @@ public class HomePlanTimerTests
     [InlineData(true, 0, "Please select how long you want to study")]
     public async Task AddToPlanShowsTheValidatorsMessage(bool subject, int minutes, string message)
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         if (subject) await AddSubject(app, "Maths", 12);
         var (page, _) = await OpenMyPlan(app);
         await app.Tap(page, "fabClick");
@@ -282,7 +274,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task TimerCountsPausesAndSavesOnStop()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         var vm = await OpenTimer(app, 30, 0);
         var page = app.Shown;
         var id = vm.Session.Id!.Value;
@@ -312,7 +304,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task ReachingTheFullLengthPlaysTheSoundSavesAndDisablesTheButtons()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         var vm = await OpenTimer(app, 15, 15 * 60 - 2);
         var resources = Application.Current!.Resources;
         Assert.Same(resources["ButtonPlay"], resources["PlayBtn"]);
@@ -344,7 +336,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task EditSessionSavesLengthAndTimeStudied()
     {
-        var app = Tracked(await Start());
+        var app = await Start();
         var vm = await OpenTimer(app, 30, 75);
         await app.Tap(app.Shown, "EditSession");
         var edit = app.ShownAs<EditBeginStudyPeriod>();
@@ -365,7 +357,7 @@ public class HomePlanTimerTests
     [Fact]
     public async Task TappingAReminderOpensItsSessionOnce()
     {
-        var app = Tracked(await StartWithGeneratedPlan());
+        var app = await StartWithGeneratedPlan();
         var reminder = Reminders.Values.First(r => r.Schedule.NotifyTime > DateTime.Now);
         LocalNotificationCenter.Current.Tap(reminder.NotificationId);
         await app.Settle();
@@ -399,7 +391,7 @@ public class HomePlanTimerTests
         Environment.SetEnvironmentVariable("ELNORIO_META_FILE_URL", address + "mystudyplan.meta");
         try
         {
-            var app = Tracked(await Start());
+            var app = await Start();
             var (_, vm) = await OpenMyPlan(app);
             Assert.True(vm.HasNoSubjects && vm.NothingToday && vm.NothingAtAll);
             await Until(() => Preferences.Get("live_version", "") == "3:1");

@@ -16,17 +16,9 @@ public class ProgressHistoryExportTests
 {
     static readonly DateTime Today = DateTime.Today;
 
-    // TestApp.StartAsync sets its SynchronizationContext inside an async method, which the runtime undoes for the caller
-    // when it first awaits; set it again here so that the app's async void handlers are waited for by Settle.
-    static TestApp Tracked(TestApp app)
-    {
-        SynchronizationContext.SetSynchronizationContext(TestApp.Field<SynchronizationContext>(app, "context"));
-        return app;
-    }
-
     static async Task<TestApp> StartWithPlan()
     {
-        var app = Tracked(await TestApp.StartAsync());
+        var app = await TestApp.StartAsync();
         await app.Tap(app.ShownAs<PPLaunchScreenPage>(), "Accept");
         var maths = await AddSubject(app, "Maths", "Maths paper 1", 50);
         var physics = await AddSubject(app, "Physics", "Physics paper 2", 60);
@@ -116,7 +108,7 @@ public class ProgressHistoryExportTests
     public async Task WeekAndMonthIncludeTheirFirstAndLastDaysOnly(string culture)
     {
         CultureInfo.CurrentCulture = new CultureInfo(culture);
-        var app = Tracked(await TestApp.StartAsync());
+        var app = await TestApp.StartAsync();
         await app.Tap(app.ShownAs<PPLaunchScreenPage>(), "Accept");
         var firstOfWeek = Today.AddDays(-(((int)Today.DayOfWeek - (int)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek + 7) % 7));
         var firstOfMonth = new DateTime(Today.Year, Today.Month, 1);
@@ -167,7 +159,7 @@ public class ProgressHistoryExportTests
     [Fact]
     public async Task HistoryWithOnlyTodayAndLaterSaysItHasNone()
     {
-        var app = Tracked(await TestApp.StartAsync());
+        var app = await TestApp.StartAsync();
         await app.Tap(app.ShownAs<PPLaunchScreenPage>(), "Accept");
         await AddSession(app, await AddSubject(app, "Maths", "Maths paper 1", 5), 0, 30, 0);
 

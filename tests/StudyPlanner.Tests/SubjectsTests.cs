@@ -16,24 +16,15 @@ public class SubjectsTests
 {
     const string MyExams = "com.selvofen.elnorio.myexams";
 
-    // After an await the test body runs with no SynchronizationContext: install TestApp's before each tap, so that
-    // the handler's async work is tracked and Settle waits for it.
-    static Task Tap(TestApp app, object page, string handler, EventArgs? args = null, object? sender = null)
-    {
-        SynchronizationContext.SetSynchronizationContext(TestApp.Field<SynchronizationContext>(app, "context"));
-        return app.Tap(page, handler, args, sender);
-    }
-
     // A new user who accepted the privacy policy, on the Subjects page of the menu
     static async Task<(TestApp App, Step1Subjects Page, Step1ViewModel Model)> OpenSubjects(Func<TestApp, Task>? before = null)
     {
         var app = await TestApp.StartAsync();
-        await Tap(app, app.ShownAs<PPLaunchScreenPage>(), "Accept");
+        await app.Tap(app.ShownAs<PPLaunchScreenPage>(), "Accept");
         if (before != null)
         {
             await before(app);
         }
-        SynchronizationContext.SetSynchronizationContext(TestApp.Field<SynchronizationContext>(app, "context"));
         await app.Menu(MenuItemType.Subjects);
         var page = app.ShownAs<Step1Subjects>();
         Alerts.Shown.Clear();
@@ -44,7 +35,7 @@ public class SubjectsTests
     static Task Add(TestApp app, Step1Subjects page, string action)
     {
         Alerts.Answers.Enqueue(action);
-        return Tap(app, page, "fabClick");
+        return app.Tap(page, "fabClick");
     }
 
     static async Task<(AddEditSubject Page, AddEditSubjectViewModel Model)> AddManually(TestApp app, Step1Subjects page)
@@ -83,7 +74,7 @@ public class SubjectsTests
             subject.Subject.Exams[0].Name = name + " paper";
             subject.Subject.Exams[0].ExamDateTime = exam;
             subject.SelectedStudyDuration = subject.StudyDuration.Single(d => d.Minutes == minutes);
-            await Tap(app, form, "Save_Click");
+            await app.Tap(form, "Save_Click");
         }
 
         var saved = (await app.Data.GetSubjectsAsync()).OrderBy(s => s.Name).ToList();
@@ -110,15 +101,15 @@ public class SubjectsTests
             Exams = new ObservableCollection<Exam> { new() { Name = "Paper 1", ExamDate = "2031-05-20T00:00:00" } }
         }));
 
-        await Tap(app, page, "ItemSelected", new SelectedItemChangedEventArgs(model.Subjects.Single(), 0));
+        await app.Tap(page, "ItemSelected", new SelectedItemChangedEventArgs(model.Subjects.Single(), 0));
         var form = app.ShownAs<AddEditSubject>();
         var edit = TestApp.Field<AddEditSubjectViewModel>(form, "viewModel");
         edit.Subject.Name = "Mathematics";
-        await Tap(app, form, "Fab_Click");
+        await app.Tap(form, "Fab_Click");
         edit.Subject.Exams[1].Name = "Paper 2";
         edit.Subject.Exams[1].ExamDateTime = new DateTime(2031, 6, 9);
-        await Tap(app, form, "Remove_Exam", sender: RemoveButtonOf(edit.Subject.Exams[0]));
-        await Tap(app, form, "Save_Click");
+        await app.Tap(form, "Remove_Exam", sender: RemoveButtonOf(edit.Subject.Exams[0]));
+        await app.Tap(form, "Save_Click");
 
         var subject = Assert.Single(await app.Data.GetSubjectsAsync());
         Assert.Equal("Mathematics", subject.Name);
@@ -136,15 +127,15 @@ public class SubjectsTests
         var exams = subject.Subject.Exams;
         Assert.Equal(AppStyle("ColorLightGreyLight"), subject.DeleteExamColour);
 
-        await Tap(app, form, "Fab_Click");
+        await app.Tap(form, "Fab_Click");
         Assert.Equal(2, exams.Count);
         Assert.Equal(AppStyle("ColorDangerLight"), subject.DeleteExamColour);
 
-        await Tap(app, form, "Remove_Exam", sender: RemoveButtonOf(exams[1]));
+        await app.Tap(form, "Remove_Exam", sender: RemoveButtonOf(exams[1]));
         Assert.Single(exams);
         Assert.Equal(AppStyle("ColorLightGreyLight"), subject.DeleteExamColour);
 
-        await Tap(app, form, "Remove_Exam", sender: RemoveButtonOf(exams[0]));
+        await app.Tap(form, "Remove_Exam", sender: RemoveButtonOf(exams[0]));
         Assert.Single(exams);
     }
 
@@ -159,7 +150,7 @@ public class SubjectsTests
         subject.Subject.Exams[0].Name = exam;
         Alerts.Shown.Clear();
 
-        await Tap(app, form, "Save_Click");
+        await app.Tap(form, "Save_Click");
 
         var alert = Assert.Single(Alerts.Shown);
         Assert.Equal(("Invalid", message), (alert.Title, alert.Message));
@@ -184,16 +175,16 @@ public class SubjectsTests
         });
         SelectedItemChangedEventArgs Physics() => new(model.Subjects.Single(s => s.Name == "Physics"), 1);
 
-        await Tap(app, page, "EditClicked");
-        await Tap(app, page, "ItemSelected", Physics());
-        await Tap(app, page, "CancelClicked");
+        await app.Tap(page, "EditClicked");
+        await app.Tap(page, "ItemSelected", Physics());
+        await app.Tap(page, "CancelClicked");
         Assert.Equal(2, (await app.Data.GetSubjectsAsync()).Count);
         Assert.Equal(2, model.Subjects.Count);
 
-        await Tap(app, page, "EditClicked");
+        await app.Tap(page, "EditClicked");
         Assert.True(model.IsEditModeOn);
-        await Tap(app, page, "ItemSelected", Physics());
-        await Tap(app, page, "SaveClicked");
+        await app.Tap(page, "ItemSelected", Physics());
+        await app.Tap(page, "SaveClicked");
 
         Assert.False(model.IsEditModeOn);
         Assert.Equal("Maths", Assert.Single(await app.Data.GetSubjectsAsync()).Name);
@@ -253,7 +244,7 @@ public class SubjectsTests
         var offer = Assert.IsType<FirstInstanceModal>(Assert.Single(MopupService.Instance.PopupStack));
         Assert.DoesNotContain(FirebaseEvents.IMPORT_FROM_MY_EXAMS_STARTED, app.Events);
 
-        await Tap(app, offer, "OpenStore");
+        await app.Tap(offer, "OpenStore");
 
         Assert.Empty(MopupService.Instance.PopupStack);
         Assert.Equal(new[] { Constants.PlayStoreUrl }, Browser.Opened);

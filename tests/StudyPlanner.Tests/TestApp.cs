@@ -18,10 +18,16 @@ public sealed class TestApp
     public App App { get; private set; } = null!;
     public MainPage Main => (MainPage)App.MainPage;
 
-    public static async Task<TestApp> StartAsync(Action? device = null, string? dataFolder = null)
+    // Not async: the tracking context is set in the test's own frame, so that the test goes on under it after the await
+    public static Task<TestApp> StartAsync(Action? device = null, string? dataFolder = null)
     {
         var test = new TestApp();
         SynchronizationContext.SetSynchronizationContext(test.context);
+        return test.StartCore(device, dataFolder);
+    }
+
+    async Task<TestApp> StartCore(Action? device, string? dataFolder)
+    {
         Environment.SetEnvironmentVariable("MAUI_APP_DATA_DIR",
             dataFolder ?? Path.Combine(Path.GetTempPath(), "studyplanner-tests", Guid.NewGuid().ToString("N")));
         ResetDevice();
@@ -29,11 +35,11 @@ public sealed class TestApp
 
         var application = new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
         application.OnCreate();
-        test.App = (App)application.Application;
+        App = (App)application.Application;
         new MainActivity().PerformCreate(null);
-        test.App.SendStart();
-        await test.Settle();
-        return test;
+        App.SendStart();
+        await Settle();
+        return this;
     }
 
     /// <summary>Stops the app and starts it again on the same data folder, as a second launch of the device would.</summary>
@@ -71,7 +77,6 @@ public sealed class TestApp
 
     public async Task Menu(Models.MenuItemType item)
     {
-        SynchronizationContext.SetSynchronizationContext(context);
         await Main.NavigateFromMenu((int)item);
         await Settle();
     }
@@ -81,7 +86,6 @@ public sealed class TestApp
     {
         var method = page.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             ?? throw new MissingMethodException(page.GetType().Name, handler);
-        SynchronizationContext.SetSynchronizationContext(context);
         var parameters = method.GetParameters();
         var values = parameters.Length == 0 ? [] : new object?[] { sender ?? page, args ?? EventArgs.Empty };
         var result = method.Invoke(page, values);
@@ -98,14 +102,6 @@ public sealed class TestApp
     public Services.SQLiteDataStore Data => ServiceHelper.GetService<Services.SQLiteDataStore>();
 
     public List<string> Events => Firebase.Analytics.FirebaseAnalytics.Logged.Select(e => e.Name).ToList();
-
-    /// <summary>Does what the device does (a notification tap, a message...), as a tap would, and lets the app's work settle.</summary>
-    public async Task Run(Action action)
-    {
-        SynchronizationContext.SetSynchronizationContext(context);
-        action();
-        await Settle();
-    }
 
     /// <summary>Waits until the app's asynchronous work (async void handlers and what they await) has finished.</summary>
     public Task Settle() => context.Settle();
