@@ -20,7 +20,7 @@ await Task.Delay(1500);
 Console.WriteLine($"Data folder: {FileSystem.AppDataDirectory}");
 Console.WriteLine($"Theme: {app.RequestedTheme}");
 var shown = Shown(app.MainPage);
-Console.WriteLine($"Screen: {shown.GetType().Name} \"{shown.Title}\"");
+Console.WriteLine($"Screen: {shown.GetType().Name}");
 foreach (var modal in shown.Navigation.ModalStack)
 {
     Console.WriteLine($"Modal: {Shown(modal).GetType().Name}");
@@ -56,12 +56,12 @@ static void Print(object? model, string indent)
             Console.WriteLine($"{indent}{property.Name}:");
             foreach (var item in items)
             {
-                Console.WriteLine($"{indent}  {item}");
+                Console.WriteLine($"{indent}  {Describe(item)}");
                 if (item is IEnumerable inner && item is not string)
                 {
                     foreach (var child in inner)
                     {
-                        Console.WriteLine($"{indent}    {child}");
+                        Console.WriteLine($"{indent}    {Describe(child)}");
                     }
                 }
             }
@@ -71,4 +71,19 @@ static void Print(object? model, string indent)
             Console.WriteLine($"{indent}{property.Name}: {value}");
         }
     }
+}
+
+// A list item as the screen shows it: its heading, or the subject and length of a session
+static string Describe(object item)
+{
+    var type = item.GetType();
+    var heading = type.GetProperty("Heading")?.GetValue(item);
+    if (heading != null)
+    {
+        return $"{heading}";
+    }
+    var subject = type.GetProperty("Subject")?.GetValue(item);
+    var name = subject?.GetType().GetProperty("Name")?.GetValue(subject) ?? subject;
+    var length = type.GetProperty("StudyLengthStr")?.GetValue(item);
+    return name != null ? $"{name} {length}" : $"{item}";
 }
