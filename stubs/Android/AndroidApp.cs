@@ -99,8 +99,6 @@ namespace Android.Content.PM
 
     public enum Permission
     {
-        Denied = -1,
-        Granted = 0
     }
 
     public class ApplicationInfo : Java.Lang.Object

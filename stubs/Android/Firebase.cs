@@ -8,11 +8,6 @@ namespace Firebase.Analytics
         // Stand-in hook: the events the app logged, in order.
         public static List<(string Name, Android.OS.Bundle? Params)> Logged { get; } = new List<(string Name, Android.OS.Bundle? Params)>();
 
-        public static void Reset()
-        {
-            Logged.Clear();
-        }
-
         public static FirebaseAnalytics GetInstance(Android.Content.Context context) => instance;
 
         public void LogEvent(string name, Android.OS.Bundle? parameters)

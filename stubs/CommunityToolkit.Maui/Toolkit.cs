@@ -1,8 +1,7 @@
-// Stands in for CommunityToolkit.Maui: the builder hook, the status-bar behavior and the inverted-bool converter the
-// app uses, and one type for each toolkit namespace the app's files import.
+// Stands in for CommunityToolkit.Maui: the builder hook and the inverted-bool converter the app uses, and one type for
+// each toolkit namespace the app's files import.
 using System.Globalization;
 using Microsoft.Maui.Controls;
-using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Hosting;
 
 namespace CommunityToolkit.Maui
@@ -14,27 +13,6 @@ namespace CommunityToolkit.Maui
         {
             return builder;
         }
-    }
-}
-
-namespace CommunityToolkit.Maui.Core
-{
-    public enum StatusBarStyle
-    {
-        Default,
-        LightContent,
-        DarkContent
-    }
-}
-
-namespace CommunityToolkit.Maui.Behaviors
-{
-    // Colours the Android status bar while its page is shown; here the values are kept.
-    public class StatusBarBehavior : Behavior
-    {
-        public Color StatusBarColor { get; set; }
-
-        public CommunityToolkit.Maui.Core.StatusBarStyle StatusBarStyle { get; set; }
     }
 }
 
@@ -62,14 +40,6 @@ namespace CommunityToolkit.Maui.Views
     }
 }
 
-// Present only so the app's `using CommunityToolkit.Maui.Alerts;` compiles; the app uses nothing from it.
-namespace CommunityToolkit.Maui.Alerts
-{
-    public class Toast
-    {
-    }
-}
-
 // Present only so the app's `using CommunityToolkit.Maui.Core.Extensions;` compiles; the app uses nothing from it.
 namespace CommunityToolkit.Maui.Core.Extensions
 {
@@ -83,6 +53,5 @@ namespace CommunityToolkit.Maui.Core.Primitives
 {
     public enum MediaElementState
     {
-        None
     }
 }

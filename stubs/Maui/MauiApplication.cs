@@ -11,10 +11,7 @@ namespace Microsoft.Maui
     {
         protected MauiApplication(IntPtr handle, JniHandleOwnership ownership) : base(handle, ownership)
         {
-            Current = this;
         }
-
-        public static MauiApplication Current { get; private set; }
 
         public IServiceProvider Services { get; protected set; }
 

@@ -66,20 +66,5 @@ namespace Mopups.Pages
 {
     public class PopupPage : ContentPage
     {
-        public Mopups.Animations.Base.BaseAnimation Animation { get; set; }
-    }
-}
-
-namespace Mopups.Animations.Base
-{
-    public abstract class BaseAnimation
-    {
-    }
-}
-
-namespace Mopups.Animations
-{
-    public class ScaleAnimation : Mopups.Animations.Base.BaseAnimation
-    {
     }
 }

@@ -25,10 +25,6 @@ namespace Microsoft.Maui.Controls
             {
                 var old = mainPage;
                 mainPage = value;
-                if (value != null)
-                {
-                    value.Parent = this;
-                }
                 if (started && ModalPages.Count == 0)
                 {
                     old?.SendDisappearing();

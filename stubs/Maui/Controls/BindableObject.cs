@@ -97,10 +97,7 @@ namespace Microsoft.Maui.Controls
     public enum BindingMode
     {
         Default,
-        TwoWay,
-        OneWay,
-        OneWayToSource,
-        OneTime
+        OneWay
     }
 
     public sealed class Binding : BindingBase

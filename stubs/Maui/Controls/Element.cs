@@ -8,8 +8,6 @@ namespace Microsoft.Maui.Controls
         // Dynamic resource keys by property (kept, not resolved).
         readonly Dictionary<BindableProperty, string> dynamicResources = new Dictionary<BindableProperty, string>();
 
-        public Element Parent { get; internal set; }
-
         public string StyleId { get; set; }
 
         public string AutomationId { get; set; }
@@ -59,7 +57,7 @@ namespace Microsoft.Maui.Controls
             set => resources = value;
         }
 
-        public INavigation Navigation => new NavigationProxy(this);
+        public INavigation Navigation => new NavigationProxy();
     }
 
     public class View : VisualElement, IView
@@ -108,8 +106,6 @@ namespace Microsoft.Maui.Controls
         public LayoutAlignment Alignment { get; }
         public bool Expands { get; }
 
-        public static readonly LayoutOptions Start = new LayoutOptions(LayoutAlignment.Start, false);
-        public static readonly LayoutOptions Center = new LayoutOptions(LayoutAlignment.Center, false);
         public static readonly LayoutOptions End = new LayoutOptions(LayoutAlignment.End, false);
         public static readonly LayoutOptions Fill = new LayoutOptions(LayoutAlignment.Fill, false);
         public static readonly LayoutOptions StartAndExpand = new LayoutOptions(LayoutAlignment.Start, true);
@@ -132,8 +128,6 @@ namespace Microsoft.Maui.Controls
         {
             values.Add(key, value);
         }
-
-        public bool ContainsKey(string key) => values.ContainsKey(key);
 
         public bool TryGetValue(string key, out object value) => values.TryGetValue(key, out value);
     }

@@ -20,16 +20,12 @@ namespace Microsoft.Maui.Controls
 
     public abstract class DataTemplateSelector : DataTemplate
     {
-        public DataTemplate SelectTemplate(object item, BindableObject container) => OnSelectTemplate(item, container);
-
         protected abstract DataTemplate OnSelectTemplate(object item, BindableObject container);
     }
 
     public enum SelectionMode
     {
-        None,
-        Single,
-        Multiple
+        None
     }
 
     public enum SeparatorVisibility

@@ -101,17 +101,10 @@ namespace Microsoft.Maui.Controls
 
         readonly List<Page> stack = new List<Page>();
 
-        public NavigationPage()
-        {
-        }
-
         public NavigationPage(Page root)
         {
-            root.Parent = this;
             stack.Add(root);
         }
-
-        public IReadOnlyList<Page> NavigationStack => stack;
 
         public Page RootPage => stack.Count > 0 ? stack[0] : null;
 
@@ -133,40 +126,6 @@ namespace Microsoft.Maui.Controls
         {
             bindable.SetValue(TitleViewProperty, value);
         }
-
-        public Task PushAsync(Page page) => PushAsync(page, true);
-
-        public Task PushAsync(Page page, bool animated)
-        {
-            var covered = CurrentPage;
-            page.Parent = this;
-            stack.Add(page);
-            if (HasAppeared)
-            {
-                covered?.SendDisappearing();
-                page.SendAppearing();
-            }
-            return Task.CompletedTask;
-        }
-
-        public Task<Page> PopAsync() => PopAsync(true);
-
-        public Task<Page> PopAsync(bool animated)
-        {
-            if (stack.Count <= 1)
-            {
-                return Task.FromResult<Page>(null);
-            }
-            var popped = CurrentPage;
-            stack.RemoveAt(stack.Count - 1);
-            if (HasAppeared)
-            {
-                popped.SendDisappearing();
-                CurrentPage.SendAppearing();
-            }
-            popped.Parent = null;
-            return Task.FromResult(popped);
-        }
     }
 
     public class FlyoutPage : Page
@@ -180,7 +139,6 @@ namespace Microsoft.Maui.Controls
             set
             {
                 flyout = value;
-                value.Parent = this;
             }
         }
 
@@ -191,7 +149,6 @@ namespace Microsoft.Maui.Controls
             {
                 var old = detail;
                 detail = value;
-                value.Parent = this;
                 if (HasAppeared)
                 {
                     old?.SendDisappearing();

@@ -7,7 +7,6 @@ namespace Microsoft.Maui.Controls
     {
         sealed class Subscription
         {
-            public object Subscriber;
             public Action<object, object> Callback;
         }
 
@@ -25,7 +24,7 @@ namespace Microsoft.Maui.Controls
 
         public static void Subscribe<TSender>(object subscriber, string message, Action<TSender> callback, TSender source = null) where TSender : class
         {
-            InnerSubscribe(subscriber, message, typeof(TSender), null, (sender, args) =>
+            InnerSubscribe(message, typeof(TSender), null, (sender, args) =>
             {
                 if (source == null || sender == source)
                 {
@@ -36,7 +35,7 @@ namespace Microsoft.Maui.Controls
 
         public static void Subscribe<TSender, TArgs>(object subscriber, string message, Action<TSender, TArgs> callback, TSender source = null) where TSender : class
         {
-            InnerSubscribe(subscriber, message, typeof(TSender), typeof(TArgs), (sender, args) =>
+            InnerSubscribe(message, typeof(TSender), typeof(TArgs), (sender, args) =>
             {
                 if (source == null || sender == source)
                 {
@@ -45,23 +44,13 @@ namespace Microsoft.Maui.Controls
             });
         }
 
-        public static void Unsubscribe<TSender>(object subscriber, string message) where TSender : class
-        {
-            InnerUnsubscribe(message, typeof(TSender), null, subscriber);
-        }
-
-        public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class
-        {
-            InnerUnsubscribe(message, typeof(TSender), typeof(TArgs), subscriber);
-        }
-
         // Stand-in hook for tests: forget every subscription.
         public static void ClearSubscribers()
         {
             subscriptions.Clear();
         }
 
-        static void InnerSubscribe(object subscriber, string message, Type senderType, Type argsType, Action<object, object> callback)
+        static void InnerSubscribe(string message, Type senderType, Type argsType, Action<object, object> callback)
         {
             var key = (message, senderType, argsType);
             if (!subscriptions.TryGetValue(key, out var list))
@@ -69,7 +58,7 @@ namespace Microsoft.Maui.Controls
                 list = new List<Subscription>();
                 subscriptions[key] = list;
             }
-            list.Add(new Subscription { Subscriber = subscriber, Callback = callback });
+            list.Add(new Subscription { Callback = callback });
         }
 
         static void InnerSend(string message, Type senderType, Type argsType, object sender, object args)
@@ -85,14 +74,6 @@ namespace Microsoft.Maui.Controls
                 {
                     subscription.Callback(sender, args);
                 }
-            }
-        }
-
-        static void InnerUnsubscribe(string message, Type senderType, Type argsType, object subscriber)
-        {
-            if (subscriptions.TryGetValue((message, senderType, argsType), out var list))
-            {
-                list.RemoveAll(subscription => subscription.Subscriber == subscriber);
             }
         }
     }

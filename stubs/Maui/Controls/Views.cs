@@ -8,8 +8,7 @@ namespace Microsoft.Maui.Controls
     public enum FontAttributes
     {
         None = 0,
-        Bold = 1,
-        Italic = 2
+        Bold = 1
     }
 
     public class Label : View
@@ -97,12 +96,6 @@ namespace Microsoft.Maui.Controls
             get => GetValue(CommandParameterProperty);
             set => SetValue(CommandParameterProperty, value);
         }
-
-        // What a tap on the button does.
-        public void SendClicked()
-        {
-            Clicked?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public class BoxView : View
@@ -159,25 +152,8 @@ namespace Microsoft.Maui.Controls
         public string Html { get; set; }
     }
 
-    public enum WebNavigationEvent
-    {
-        Back = 1,
-        Forward = 2,
-        NewPage = 3,
-        Refresh = 4
-    }
-
     public class WebNavigatingEventArgs : EventArgs
     {
-        public WebNavigatingEventArgs(WebNavigationEvent navigationEvent, WebViewSource source, string url)
-        {
-            NavigationEvent = navigationEvent;
-            Source = source;
-            Url = url;
-        }
-
-        public WebNavigationEvent NavigationEvent { get; }
-        public WebViewSource Source { get; }
         public string Url { get; }
         public bool Cancel { get; set; }
     }
@@ -185,12 +161,6 @@ namespace Microsoft.Maui.Controls
     public class WebView : View
     {
         public event EventHandler<WebNavigatingEventArgs> Navigating;
-
-        // What the web view does before it follows a link.
-        public void SendNavigating(WebNavigatingEventArgs args)
-        {
-            Navigating?.Invoke(this, args);
-        }
     }
 
     public interface IGestureRecognizer
@@ -216,12 +186,6 @@ namespace Microsoft.Maui.Controls
         public event EventHandler<TappedEventArgs> Tapped;
 
         public int NumberOfTapsRequired { get; set; } = 1;
-
-        // What a tap on the view does.
-        public void SendTapped(View sender)
-        {
-            Tapped?.Invoke(sender, new TappedEventArgs(null));
-        }
     }
 
     public sealed class Command : ICommand
@@ -256,9 +220,5 @@ namespace Microsoft.Maui.Controls
     {
         object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
         object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
-    }
-
-    public abstract class Behavior : BindableObject
-    {
     }
 }

@@ -8,7 +8,6 @@ namespace Microsoft.Maui.Controls.Xaml
 
     public enum XamlCompilationOptions
     {
-        Skip = 1,
         Compile = 2
     }
 
