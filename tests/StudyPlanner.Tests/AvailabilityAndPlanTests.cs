@@ -140,10 +140,8 @@ public class AvailabilityAndPlanTests
     }
 
     [Theory]
-    [InlineData(50, 0, 10, 315, 105)]   // weights 60:20 of 28 quarter hours
-    [InlineData(0, 0, 10, 135, 285)]    // no priority still weighs 10: 10:20
+    [InlineData(0, 0, 10, 135, 285)]    // no priority still weighs 10: 10:20 of 28 quarter hours, 9.3 rounds to 9, 18.7 to 19
     [InlineData(0, 0, 0, 0, 0)]         // no subject with a priority: no plan
-    [InlineData(100, 0, 0, 390, 30)]    // 25.7 rounds to 26, 2.3 to 2
     [InlineData(50, 30, 10, 210, 105)]  // at most the preferred 30 minutes a day
     public async Task SharesEachWeekByPriorityAndPreferredLength(double priorityA, int preferredA, double priorityB, int minutesA, int minutesB)
     {

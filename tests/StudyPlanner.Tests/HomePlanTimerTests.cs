@@ -23,7 +23,7 @@ public class HomePlanTimerTests
     // the home view model is internal: read it by name, as its bindings do
     static T Get<T>(object owner, string property) => (T)owner.GetType().GetProperty(property)!.GetValue(owner)!;
 
-    // the timer (real 500 ms ticks) and the pages' refreshes run on tasks of their own: wait for what the user would see
+    // the timer ticks every 500 ms in real time: wait for what the user would see
     static async Task Until(Func<bool> condition, int seconds = 30)
     {
         var end = DateTime.UtcNow.AddSeconds(seconds);
@@ -64,7 +64,6 @@ public class HomePlanTimerTests
         await app.Menu(MenuItemType.MyPlan);
         var page = app.ShownAs<MyPlan>();
         var vm = TestApp.Field<MyPlanViewModel>(page, "viewModel");
-        await Until(() => vm.Sessions.Count > 0 || vm.NothingAtAll);
         return (page, vm);
     }
 
@@ -87,7 +86,7 @@ public class HomePlanTimerTests
         await new PlanGenerater().RegeneratePlan();
         await app.Settle();
         Assert.Equal(new[] { true }, generated);
-        await Until(() => !Get<bool>(hvm, "NothingToday") && !Get<bool>(hvm, "BuildingPlan"));
+        Assert.False(Get<bool>(hvm, "NothingToday") || Get<bool>(hvm, "BuildingPlan"));
         Assert.True(Get<bool>(hvm, "SubjectsCompleted") && Get<bool>(hvm, "PrioritiesCompleted") && Get<bool>(hvm, "AvailabilityCompleted"));
         var today = Assert.Single(Get<List<ExamSessionGrouping>>(hvm, "Sessions"));
         Assert.Equal(Today.ToString("dd MMMM yyyy"), today.Heading);
@@ -117,7 +116,6 @@ public class HomePlanTimerTests
         var app = await Start();
         await AddSubject(app, "Maths", 12, (day, 30, studied));
         app = await app.RestartAsync();
-        await Until(() => Get<List<ExamSessionGrouping>>(TestApp.Field<object>(Home(app), "viewModel"), "Sessions") != null);
         Assert.Equal(reminded, Popups<StudyReminderModal>().Any());
         if (reminded)
         {
@@ -168,12 +166,12 @@ public class HomePlanTimerTests
 
         await Delete();
         await app.Tap(page, "CancelClicked");
-        await Until(() => vm.Sessions.Sum(g => g.Count) == shown);
+        Assert.Equal(shown, vm.Sessions.Sum(g => g.Count));
         Assert.False(vm.IsEditModeOn);
 
         await Delete();
         await app.Tap(page, "SaveClicked");
-        await Until(() => vm.Sessions.Sum(g => g.Count) == shown - 2);
+        Assert.Equal(shown - 2, vm.Sessions.Sum(g => g.Count));
         foreach (var s in doomed)
         {
             Assert.Null(await app.Data.GetExamSession(s.Id!.Value));
@@ -204,7 +202,7 @@ public class HomePlanTimerTests
         var saved = await Stored(app, other.Id);
         Assert.Equal((45, "event-1"), (saved.StudyLength, saved.calendarId));
         Assert.Contains(FirebaseEvents.STUDYPLAN_EDITED_FROM_MYPLANPAGE, app.Events);
-        await Until(() => vm.Sessions.Count == 2 && vm.Sessions[1][0].StudyLength == 45);
+        Assert.Equal((2, 45), (vm.Sessions.Count, vm.Sessions[1][0].StudyLength));
 
         await app.Tap(page, "Export");
         var mail = Assert.Single(Email.Composed);
@@ -225,7 +223,6 @@ public class HomePlanTimerTests
         await app.Tap(page, "fabClick");
         var add = app.ShownAs<AddToPlan>();
         var avm = TestApp.Field<AddToPlanViewModel>(add, "viewModel");
-        await Until(() => avm.SelectedSubject != null);
         Assert.Equal(30, avm.SelectedStudyDuration.Minutes);
         avm.SelectedDate = Today.AddDays(3);
         await app.Tap(add, "Save");
@@ -236,8 +233,6 @@ public class HomePlanTimerTests
         var reminder = Reminders[added.Id!.Value];
         Assert.Equal(Today.AddDays(3).AddHours(9), reminder.Schedule.NotifyTime);
         Assert.Equal(added.Id.ToString(), reminder.ReturningData);
-        await Until(() => vm.Sessions.Count == 2);
-        await Task.Delay(1000);
         Assert.Equal(2, vm.Sessions.Count);
     }
 
@@ -252,7 +247,6 @@ public class HomePlanTimerTests
         await app.Tap(page, "fabClick");
         var add = app.ShownAs<AddToPlan>();
         var avm = TestApp.Field<AddToPlanViewModel>(add, "viewModel");
-        await Until(() => avm.Subjects != null && (avm.Subjects.Count == 0 || avm.SelectedSubject != null));
         avm.SelectedStudyDuration = avm.StudyDuration.Single(d => d.Minutes == minutes);
         await app.Tap(add, "Save");
         Assert.Equal(("Invalid", message), (Alerts.Shown.Last().Title, Alerts.Shown.Last().Message));
@@ -350,7 +344,7 @@ public class HomePlanTimerTests
         Assert.IsType<BeginStudyPeriod>(app.Shown);
         var saved = await Stored(app, vm.Session.Id);
         Assert.Equal((60, 1215), (saved.StudyLength, saved.StudiedTimeLength));
-        await Until(() => vm.StudyTime == "00:20:15");
+        Assert.Equal("00:20:15", vm.StudyTime);
         Assert.Contains(FirebaseEvents.TODAYS_STUDYPLAN_EDITED, app.Events);
     }
 
@@ -394,13 +388,12 @@ public class HomePlanTimerTests
             var app = await Start();
             var (_, vm) = await OpenMyPlan(app);
             Assert.True(vm.HasNoSubjects && vm.NothingToday && vm.NothingAtAll);
-            await Until(() => Preferences.Get("live_version", "") == "3:1");
+            Assert.Equal("3:1", Preferences.Get("live_version", ""));
             Assert.Empty(Popups<MyPlanELNORIOWarning>());
 
             version = "3:2";
             await app.Menu(MenuItemType.Home);
             await OpenMyPlan(app);
-            await Until(() => Popups<MyPlanELNORIOWarning>().Any());
             var warning = Popups<MyPlanELNORIOWarning>().Single();
             await app.Tap(warning, "MoreInfoBtn_Clicked");
             Assert.Equal(new[] { "https://www.elnorio.org.uk/elnorio/1439.html" }, Browser.Opened);

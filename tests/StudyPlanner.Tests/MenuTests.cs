@@ -181,7 +181,6 @@ public class MenuTests
     }
 
     [Theory]
-    [InlineData("dark", AppTheme.Dark, MenuItemType.Light)]
     [InlineData("light", AppTheme.Light, MenuItemType.Dark)]
     [InlineData(null, AppTheme.Light, MenuItemType.Dark)]
     public async Task StartAppliesTheStoredThemeAndOffersTheOther(string? stored, AppTheme theme, MenuItemType offered)

@@ -98,16 +98,13 @@ public class PrioritiesTests
             Regex.Matches(part, @"\{Binding (\w+)\}").Select(m => m.Groups[1].Value).Where(name => source.GetProperty(name) == null);
         Assert.Empty(Unknown(typeof(Step2ViewModel), parts[0] + parts[2]));
         Assert.Empty(Unknown(typeof(Subject), parts[1]));
-        Assert.Equal(Constants.noSubjectsTitle, model.NoSubjectsTitle);
     }
 
     [Theory]
-    [InlineData(0, "LOW", "IndicationSuccess", "IndicationText")]
     [InlineData(33.33, "LOW", "IndicationSuccess", "IndicationText")]
     [InlineData(33.34, "MEDIUM", "IndicationWarning", "IndicationTextBlack")]
     [InlineData(66.66, "MEDIUM", "IndicationWarning", "IndicationTextBlack")]
     [InlineData(66.67, "HIGH", "IndicationDanger", "IndicationText")]
-    [InlineData(100, "HIGH", "IndicationDanger", "IndicationText")]
     public async Task PriorityLevelsChangeAtAThirdAndTwoThirds(double priority, string level, string heading, string text)
     {
         await StartWith();

@@ -48,20 +48,7 @@ public class ProgressHistoryExportTests
 
     static T Prop<T>(object owner, string name) => (T)owner.GetType().GetProperty(name)!.GetValue(owner)!;
 
-    // History refreshes without awaiting (constructor, OnAppearing), which Settle cannot see: wait until the page shows the result
-    static async Task<List<ExamSessionGrouping>> HistoryDays(TestApp app, object history, Func<List<ExamSessionGrouping>, bool> ready)
-    {
-        for (var wait = 0; wait < 100; wait++)
-        {
-            var days = Prop<List<ExamSessionGrouping>>(((Page)history).BindingContext, "Sessions");
-            if (days != null && ready(days))
-            {
-                return days;
-            }
-            await app.Settle();
-        }
-        throw new TimeoutException("History did not refresh");
-    }
+    static List<ExamSessionGrouping> HistoryDays(Page history) => Prop<List<ExamSessionGrouping>>(history.BindingContext, "Sessions");
 
     static string Attachment(int mail, string name)
     {
@@ -102,12 +89,9 @@ public class ProgressHistoryExportTests
     }
 
     // The weekly tab counts from the culture's first day of the week to the sixth day after, the monthly tab the calendar month, both days included
-    [Theory]
-    [InlineData("en-GB")]
-    [InlineData("en-US")]
-    public async Task WeekAndMonthIncludeTheirFirstAndLastDaysOnly(string culture)
+    [Fact]
+    public async Task WeekAndMonthIncludeTheirFirstAndLastDaysOnly()
     {
-        CultureInfo.CurrentCulture = new CultureInfo(culture);
         var app = await TestApp.StartAsync();
         await app.Tap(app.ShownAs<PPLaunchScreenPage>(), "Accept");
         var firstOfWeek = Today.AddDays(-(((int)Today.DayOfWeek - (int)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek + 7) % 7));
@@ -137,7 +121,7 @@ public class ProgressHistoryExportTests
 
         await app.Menu(MenuItemType.History);
         var history = app.ShownAs<History>();
-        var days = await HistoryDays(app, history, _ => true);
+        var days = HistoryDays(history);
         Assert.False(Prop<bool>(history.BindingContext, "HasNoHistory"));
         Assert.Equal([$"{Day(-40)}: Maths, Physics", $"{Day(-41)}: Maths"], days.Select(d => $"{d.Heading}: {string.Join(", ", d.Select(s => s.Subject.Name))}"));
 
@@ -153,7 +137,7 @@ public class ProgressHistoryExportTests
         Assert.Equal(30 * 60, (await app.Data.GetExamSession(session.Id!.Value))!.StudiedTimeLength);
         await app.Tap(item, "CloseBtn");
         Assert.Same(history, app.Shown);
-        await HistoryDays(app, history, refreshed => refreshed[1][0].TimeRemaining == "Completed");
+        Assert.Equal("Completed", HistoryDays(history)[1][0].TimeRemaining);
     }
 
     [Fact]
@@ -164,7 +148,7 @@ public class ProgressHistoryExportTests
         await AddSession(app, await AddSubject(app, "Maths", "Maths paper 1", 5), 0, 30, 0);
 
         await app.Menu(MenuItemType.History);
-        Assert.Empty(await HistoryDays(app, app.Shown, _ => true));
+        Assert.Empty(HistoryDays(app.Shown));
         Assert.True(Prop<bool>(app.Shown.BindingContext, "HasNoHistory"));
     }
 

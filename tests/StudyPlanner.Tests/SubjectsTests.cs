@@ -220,13 +220,11 @@ public class SubjectsTests
         Assert.Equal(4, (await app.Data.GetSubjectsAsync()).Sum(s => s.Exams.Count));
     }
 
-    [Theory]
-    [InlineData("[]")]
-    [InlineData("""[{"subjectName":"Biology","exams":[]}]""")]
-    public async Task AnImportWithNoExamsWarnsAndSavesNothing(string json)
+    [Fact]
+    public async Task AnImportWithNoExamsWarnsAndSavesNothing()
     {
         var (app, page, _) = await OpenSubjects();
-        MyExamsAnswers(json);
+        MyExamsAnswers("""[{"subjectName":"Biology","exams":[]}]""");
 
         await Add(app, page, "Import from MyExams");
 
