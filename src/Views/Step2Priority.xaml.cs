@@ -38,7 +38,7 @@ public partial class Step2Priority : ContentPage
     {
         foreach (var subject in viewModel.Subjects)
         {
-            await viewModel.DataStore.InsertOrReplace(subject);
+            await viewModel.DataStore.Update(subject);
         }
     }
 

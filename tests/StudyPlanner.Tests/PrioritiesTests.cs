@@ -1,8 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
+using Microsoft.Maui.Storage;
 using StudyPlanner.Models;
 using StudyPlanner.Models.Entities;
+using StudyPlanner.Utils;
 using StudyPlanner.ViewModels;
 using StudyPlanner.Views;
 
@@ -47,6 +49,7 @@ public class PrioritiesTests
         model.Subjects[0].Priority = 10;
         model.Subjects[1].Priority = 50;
         model.Subjects[2].Priority = 90;
+        await app.Settle(); // the user lets go of the sliders, then opens the menu
 
         await app.Menu(MenuItemType.Home);
         Assert.True(HomeFlag(app, "PrioritiesCompleted"));
@@ -78,6 +81,35 @@ public class PrioritiesTests
         await app.Tap(page, "Previous");
         app.ShownAs<Step1Subjects>();
         Assert.Contains(FirebaseEvents.OPENED_SUBJECTS_PAGE_FROM_WIZARD, app.Events);
+    }
+
+    // Leaving by the menu, Home appears while this page disappears: the priority must already be saved
+    [Fact]
+    public async Task APriorityChangedThenHomeFromTheMenuAsksToRegenerateWithIt()
+    {
+        // started in the test's own frame: the save that the slider's change starts is waited for
+        var app = await TestApp.StartAsync(() =>
+        {
+            Preferences.Set(Constants.PP_ACCEPTED, true);
+            Preferences.Set(Constants.STEP2_HELP, false);
+        });
+        foreach (var (name, priority) in new[] { ("Geography", 75), ("Art", 20) })
+        {
+            await app.Data.InsertOrReplace(new Subject { Name = name, Priority = priority, Exams = new() { new Exam { Name = name, ExamDateTime = DateTime.Today.AddDays(20) } } });
+        }
+        await app.Data.InsertOrReplace(new StudyBlock { IsDefault = true, Tag = "Default", MondayStudyLength = 60, WednesdayStudyLength = 60, SaturdayStudyLength = 90 });
+        await new PlanGenerater().RegeneratePlan();
+        async Task<int> ArtMinutes() => (await app.Data.GetExamSessions(true)).Where(s => s.Subject.Name == "Art").Sum(s => s.StudyLength);
+        var before = await ArtMinutes();
+
+        await app.Menu(MenuItemType.Priority);
+        ((Step2ViewModel)app.ShownAs<Step2Priority>().BindingContext).Subjects.Single(s => s.Name == "Art").Priority = 95;
+        await app.Settle(); // the user lets go of the slider, then opens the menu
+        Alerts.Answers.Enqueue(true);
+        await app.Menu(MenuItemType.Home);
+
+        Assert.StartsWith("Your Subjects, Priorities or Availiablity have changed!", Assert.Single(Alerts.Shown).Message);
+        Assert.True(await ArtMinutes() > before);
     }
 
     // Bindings are not evaluated by the stand-ins: every name the page binds must be one its view model

@@ -57,6 +57,8 @@ namespace StudyPlanner.ViewModels
                     var response = await DataStore.GetSubjectsAsync();
 
                     Subjects = response;
+                    // a priority set with a slider is saved at once: the page that opens next reads it
+                    Subjects.ForEach(subject => subject.PropertyChanged += async (sender, e) => { if (e.PropertyName == nameof(Subject.Priority)) await DataStore.Update(subject); });
                     Subject? withPriority = Subjects.Where(x => x.Priority > 0).FirstOrDefault();
 
                     if (Subjects.Count > 0 && StudyBlocks.Count > 0)

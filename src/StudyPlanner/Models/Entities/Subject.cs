@@ -24,7 +24,7 @@ namespace StudyPlanner.Models.Entities
             }
             set
             {
-                priority = value;
+                SetProperty(ref priority, value);
 
                 if (priority < 33.333336f) { HeadingStyle = (Style)Application.Current.Resources["IndicationSuccess"]; HeadingTextStyle = (Style)Application.Current.Resources["IndicationText"]; Level = "LOW"; } else
                     if (priority < 66.66667f) { HeadingStyle = (Style)Application.Current.Resources["IndicationWarning"]; HeadingTextStyle = (Style)Application.Current.Resources["IndicationTextBlack"]; Level = "MEDIUM"; } else
