@@ -120,6 +120,23 @@ public class SubjectsTests
     }
 
     [Fact]
+    public async Task TheListShowsTheNextExamStillToComeWithItsTime()
+    {
+        var (_, _, model) = await OpenSubjects(app => app.Data.InsertOrReplace(new Subject
+        {
+            Name = "Maths",
+            Exams = new ObservableCollection<Exam>
+            {
+                new() { Name = "Prelim", ExamDateTime = DateTime.Today.AddDays(-20).AddHours(9) },
+                new() { Name = "Final", ExamDateTime = new DateTime(2031, 5, 20, 14, 30, 0) }
+            }
+        }));
+
+        var subject = model.Subjects.Single();
+        Assert.Equal(("20 May 2031", "14:30", new DateTime(2031, 5, 20)), (subject.GetNextExamDateStr, subject.GetNextExamTimeStr, subject.GetNextExamDate));
+    }
+
+    [Fact]
     public async Task TheLastExamRowStaysAndTheDeleteColourFollowsTheCount()
     {
         var (app, page, _) = await OpenSubjects();

@@ -75,7 +75,7 @@ namespace StudyPlanner.Models.Entities
 
         [Ignore]
         public string GetNextExamDateStr { get {
-                Exam? nextexam = Exams.OrderBy(x => x.ExamDateTime).FirstOrDefault();
+                Exam? nextexam = Exams.Where(x => x.ExamDateTime.Date >= DateTime.Today).OrderBy(x => x.ExamDateTime).FirstOrDefault();
                 if (nextexam != null) { return nextexam.ExamDateTime.ToString("dd MMMM yyyy"); } else { return ""; }
                 
             }
@@ -86,8 +86,8 @@ namespace StudyPlanner.Models.Entities
         {
             get
             {
-                Exam? nextexam = Exams.OrderBy(x => x.ExamDateTime).FirstOrDefault();
-                if (nextexam != null) { return nextexam.ExamDateTime.ToString("hh:mm"); } else { return ""; }
+                Exam? nextexam = Exams.Where(x => x.ExamDateTime.Date >= DateTime.Today).OrderBy(x => x.ExamDateTime).FirstOrDefault();
+                if (nextexam != null) { return nextexam.ExamDateTime.ToString("HH:mm"); } else { return ""; }
 
             }
         }
@@ -97,7 +97,7 @@ namespace StudyPlanner.Models.Entities
         {
             get
             {
-                Exam? nextexam = Exams.OrderBy(x => x.ExamDateTime).FirstOrDefault();
+                Exam? nextexam = Exams.Where(x => x.ExamDateTime.Date >= DateTime.Today).OrderBy(x => x.ExamDateTime).FirstOrDefault();
                 if (nextexam != null) { return ((DateTime)nextexam.ExamDateTime).Date; }
                 return null;
             }
