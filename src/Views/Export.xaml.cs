@@ -183,7 +183,14 @@ namespace StudyPlanner.Views
 
                     message.Attachments.Add(new EmailAttachment(file, "text/html"));
 
-                    await Email.ComposeAsync(message);
+                    try
+                    {
+                        await Email.ComposeAsync(message);
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("Error", "Unable to open email client", "OK");
+                    }
                 }
                 else if (item.id == exportHtmlProgress)
                 {
@@ -211,7 +218,14 @@ namespace StudyPlanner.Views
 
                     message.Attachments.Add(new EmailAttachment(file, "text/html"));
 
-                    await Email.ComposeAsync(message);
+                    try
+                    {
+                        await Email.ComposeAsync(message);
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("Error", "Unable to open email client", "OK");
+                    }
                     
                 }
                 else if (item.id == exportToCalendar)

@@ -212,6 +212,11 @@ public class HomePlanTimerTests
         var html = File.ReadAllText(file);
         Assert.Contains("Maths", html);
         Assert.Contains(Today.AddDays(2).ToString("dd MMMM yyyy"), html);
+
+        // a device with no mail app: the export says so
+        Email.ComposeSupported = false;
+        await app.Tap(page, "Export");
+        Assert.Equal(("Error", "Unable to open email client"), (Alerts.Shown[^1].Title, Alerts.Shown[^1].Message));
     }
 
     [Fact]

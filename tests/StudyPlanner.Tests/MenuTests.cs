@@ -158,6 +158,19 @@ public class MenuTests
     }
 
     [Fact]
+    public async Task ReportFromTheTabButtonWithoutAMailAppSaysSo()
+    {
+        var app = await StartAsync();
+        Email.ComposeSupported = false;
+
+        ((MenuPage)app.Main.Flyout).TabButtonPressed.Execute("report");
+        await app.Settle();
+
+        Assert.Contains(FirebaseEvents.REPORT_AN_ISSUE_CLICKED, app.Events);
+        Assert.Equal(new[] { "Error: Unable to open email client" }, Alerts.Shown.Select(a => $"{a.Title}: {a.Message}"));
+    }
+
+    [Fact]
     public async Task DarkModeFromTheMenuIsKeptForTheNextStart()
     {
         var app = await StartAsync();

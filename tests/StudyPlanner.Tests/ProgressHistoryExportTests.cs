@@ -86,6 +86,11 @@ public class ProgressHistoryExportTests
         var html = Attachment(0, "studyplanprogress.html");
         Assert.Contains("<h3>Physics</h3>\n            <p>Time studied: 20m</p>\n            <p>Time remaining: 1hr 10m</p>\n            <p>Progress: " + (2 / 9d).ToString("P0") + "</p>", html);
         Assert.Contains(FirebaseEvents.EXPORT_MYPROGRESS_FROM_MYPROGRESS_PAGE, app.Events);
+
+        // a device with no mail app: the export says so
+        Email.ComposeSupported = false;
+        await app.Tap(page, "Export");
+        Assert.Equal(("Error", "Unable to open email client"), (Alerts.Shown[^1].Title, Alerts.Shown[^1].Message));
     }
 
     // The weekly tab counts from the culture's first day of the week to the sixth day after, the monthly tab the calendar month, both days included
@@ -172,6 +177,12 @@ public class ProgressHistoryExportTests
         var progress = Attachment(1, "studyplanprogress.html");
         Assert.Contains("<h3>Maths</h3>\n            <p>Time studied: 1hr 15m</p>\n            <p>Time remaining: 1hr 15m</p>", progress);
         Assert.Equal([FirebaseEvents.EXPORT_STUDYPLAN_FROM_EXPORTPAGE, FirebaseEvents.EXPORT_MYPROGRESS_FROM_EXPORTPAGE], app.Events.Where(e => e.StartsWith("export_")));
+
+        // a device with no mail app: each export says so
+        Email.ComposeSupported = false;
+        await app.Tap(export, "OnItemSelected", new SelectedItemChangedEventArgs(items[0], 0));
+        await app.Tap(export, "OnItemSelected", new SelectedItemChangedEventArgs(items[1], 1));
+        Assert.Equal(["Error: Unable to open email client", "Error: Unable to open email client"], Alerts.Shown.Select(a => $"{a.Title}: {a.Message}"));
     }
 
     static async Task ExportToCalendar(TestApp app, Export export, Func<SelectCalendarViewModel, Plugin.Maui.CalendarStore.Calendar> choose)

@@ -192,7 +192,14 @@ namespace StudyPlanner.Views
 
             message.Attachments.Add(new EmailAttachment(file, "text/html"));
 
-            await Email.ComposeAsync(message);
+            try
+            {
+                await Email.ComposeAsync(message);
+            }
+            catch (Exception)
+            {
+                await DisplayAlert("Error", "Unable to open email client", "OK");
+            }
         }
 
         void showWeekly(object sender, TappedEventArgs e)

@@ -294,7 +294,14 @@ namespace StudyPlanner.Views
 						To = new List<string> { "support@studyplanner.example" }
 					};
 
-					await Email.ComposeAsync(message);
+					try
+					{
+						await Email.ComposeAsync(message);
+					}
+					catch (Exception)
+					{
+						await DisplayAlert("Error", "Unable to open email client", "OK");
+					}
 				});
 			}
 

@@ -74,7 +74,11 @@ public partial class MyPlan : ContentPage {
 
         message.Attachments.Add(new EmailAttachment(path, "text/html"));
 
-        await Email.ComposeAsync(message);
+        try {
+            await Email.ComposeAsync(message);
+        } catch (Exception) {
+            await DisplayAlert("Error", "Unable to open email client", "OK");
+        }
     }
 
     private async void LoadMore(object sender, EventArgs args) {
