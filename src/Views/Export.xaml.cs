@@ -65,19 +65,19 @@ namespace StudyPlanner.Views
 
                     string eventId;
 
-                    //create or edit
-                    if (calendarEvent == null)
-                    {
-                        eventId = await addToCalendarService.CreateEvent(selectedCalendar.Id, $"StudyPlanner: {exam.Subject.Name}", "", "", examDate, examDate.AddMinutes(exam.StudyLength), false);
-                    }
-                    else
-                    {
-                        await addToCalendarService.UpdateEvent(calendarEvent.Id, $"StudyPlanner: {exam.Subject.Name}", "", "", examDate, examDate.AddMinutes(exam.StudyLength), false);
-                        eventId = calendarEvent.Id;
-                    }
-
                     try
                     {
+                        //create or edit
+                        if (calendarEvent == null)
+                        {
+                            eventId = await addToCalendarService.CreateEvent(selectedCalendar.Id, $"StudyPlanner: {exam.Subject.Name}", "", "", examDate, examDate.AddMinutes(exam.StudyLength), false);
+                        }
+                        else
+                        {
+                            await addToCalendarService.UpdateEvent(calendarEvent.Id, $"StudyPlanner: {exam.Subject.Name}", "", "", examDate, examDate.AddMinutes(exam.StudyLength), false);
+                            eventId = calendarEvent.Id;
+                        }
+
                         exam.calendarId = eventId;
                         await DataStore.Update<ExamSession>(exam);
                     }
@@ -85,7 +85,7 @@ namespace StudyPlanner.Views
                     {
                         viewModel.IsBusy = false;
                         await DisplayAlert("Export failed", ex.Message, "OK");
-                        throw ex;
+                        return;
                     }
 
                     calendarEvent = null;

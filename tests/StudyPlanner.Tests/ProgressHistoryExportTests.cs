@@ -232,6 +232,11 @@ public class ProgressHistoryExportTests
         Assert.Equal([$"1 in {family.Id}: StudyPlanner: Maths {D(0)} 17:00-17:30", $"2 in {family.Id}: StudyPlanner: Maths {D(40)} 17:00-17:30",
             $"3 in {family.Id}: StudyPlanner: Physics {D(40)} 17:00-18:30", $"4 in {family.Id}: StudyPlanner: Maths {D(0)} 17:00-17:30"], CalendarEvents());
         Assert.Equal(["4", "2", "3"], (await app.Data.GetExamSessions(true)).Select(s => s.calendarId));
+
+        // the calendar's account is removed while the user chooses it: the export fails and says why
+        await ExportToCalendar(app, export, calendars => { store.Reset(); return calendars.Items[0][0]; });
+        Assert.Equal(("Export failed", $"No calendar found for ID {family.Id}."), (Alerts.Shown[^1].Title, Alerts.Shown[^1].Message));
+        Assert.False(((ExportViewModel)export.BindingContext).IsBusy);
     }
 
     [Theory]
