@@ -351,6 +351,9 @@ public class HomePlanTimerTests
         Assert.Equal((60, 1215), (saved.StudyLength, saved.StudiedTimeLength));
         Assert.Equal("00:20:15", vm.StudyTime);
         Assert.Contains(FirebaseEvents.TODAYS_STUDYPLAN_EDITED, app.Events);
+        // the home screen under the timer refreshed with what was saved
+        var home = Get<List<ExamSessionGrouping>>(TestApp.Field<object>(Home(app), "viewModel"), "Sessions").Single()[0];
+        Assert.Equal((60, 1215), (home.StudyLength, home.StudiedTimeLength));
     }
 
     [Fact]

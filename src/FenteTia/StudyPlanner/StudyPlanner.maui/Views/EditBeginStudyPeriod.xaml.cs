@@ -19,8 +19,6 @@ public partial class EditBeginStudyPeriod : ContentPage
 
     async void Save(object sender, EventArgs args)
     {
-        MessagingCenter.Send<ContentPage>(this, Events.REFRESH);
-
         IFirebaseEventTracker firebaseEventTracker = ServiceHelper.GetService<IFirebaseEventTracker>();
         if (viewModel.ShowTimeStudied)
         {
@@ -32,6 +30,7 @@ public partial class EditBeginStudyPeriod : ContentPage
         }
 
         await viewModel.DataStore.InsertOrReplace<ExamSession>(viewModel.Session);
+        MessagingCenter.Send<ContentPage>(this, Events.REFRESH);
         await Navigation.PopModalAsync();
     }
 }
