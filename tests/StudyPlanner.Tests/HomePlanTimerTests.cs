@@ -308,19 +308,9 @@ public class HomePlanTimerTests
         var resources = Application.Current!.Resources;
         Assert.Same(resources["ButtonPlay"], resources["PlayBtn"]);
 
-        var console = Console.Out;
-        var sound = new StringWriter();
-        Console.SetOut(sound);
-        try
-        {
-            await app.Tap(app.Shown, "StartTimer");
-            await Until(() => resources["PlayBtn"] == resources["ButtonPlayDisabled"]);
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("\a", sound.ToString());
+        await app.Tap(app.Shown, "StartTimer");
+        await Until(() => resources["PlayBtn"] == resources["ButtonPlayDisabled"]);
+        Assert.Equal(new[] { Android.Media.RingtoneManager.GetDefaultUri(Android.Media.RingtoneType.Notification).ToString() }, Android.Media.Ringtone.Played);
         Assert.Same(resources["ButtonStopDisabled"], resources["StopBtn"]);
         Assert.Equal(900, (await Stored(app, vm.Session.Id)).StudiedTimeLength);
         Assert.Equal("00:15:00", vm.StudyTime);

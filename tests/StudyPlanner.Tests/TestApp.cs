@@ -59,6 +59,7 @@ public sealed class TestApp
         Android.Content.PM.PackageManager.Installed.Clear();
         AndroidX.Activity.Result.ActivityResultResponders.Clear();
         Firebase.Analytics.FirebaseAnalytics.Logged.Clear();
+        Android.Media.Ringtone.Played.Clear();
     }
 
     /// <summary>The page the user sees: the top modal, else the flyout's detail page.</summary>

@@ -1,4 +1,5 @@
 using System;
+using Android.Media;
 using StudyPlanner.Utils;
 
 namespace StudyPlanner
@@ -7,7 +8,7 @@ namespace StudyPlanner
     {
         public void PlaySystemSound()
         {
-            Console.Write("\a");
+            RingtoneManager.GetRingtone(Platform.CurrentActivity, RingtoneManager.GetDefaultUri(RingtoneType.Notification)).Play();
         }
     }
 }
