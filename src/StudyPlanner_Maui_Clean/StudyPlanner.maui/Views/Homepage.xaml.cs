@@ -1,10 +1,10 @@
-using Android.Provider;
 using CommunityToolkit.Maui.Core.Extensions;
 using StudyPlanner.ViewModels;
 using System;
 
 
 #if ANDROID
+using Android.Provider;
 using View = Android.Views.View;
 #endif
 
