@@ -106,7 +106,7 @@ namespace StudyPlanner.Views
 						tracker.SendEvent(FirebaseEvents.GUIDES_PAGE_OPENED);
 						break;
 					case MenuItemType.Privacy:
-
+						tracker.SendEvent(FirebaseEvents.PRIVACY_POLICY_OPENED_FROM_HAMBURGER);
 						Microsoft.Maui.Controls.Device.InvokeOnMainThreadAsync(async () =>
 						{
 							await Navigation.PushModalAsync(new NavigationPage(new PrivacyPolicyPage()));
@@ -261,6 +261,7 @@ namespace StudyPlanner.Views
 			var index = obj as string;
 			if (index.Equals("privacy"))
 			{
+				ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.PRIVACY_POLICY_OPENED_FROM_HAMBURGER);
 				await MainThread.InvokeOnMainThreadAsync(async () =>
 				{
 					await Navigation.PushModalAsync(new NavigationPage(new PrivacyPolicyPage()));
