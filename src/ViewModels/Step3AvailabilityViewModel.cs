@@ -79,7 +79,7 @@ namespace StudyPlanner.ViewModels
                 await Task.Delay(10);
             }
 
-            foreach (StudyBlock studyBlock in StudyPlan.Instance.StudyBlocks)
+            foreach (StudyBlock studyBlock in StudyBlocks)
             {
                 if (addStudyBlockLoadingPopUp.Day == studyBlock.Day)
                 {
@@ -91,10 +91,14 @@ namespace StudyPlanner.ViewModels
                     {
                         return;
                     }
+                    else if (TimeSpan.Parse(addStudyBlockLoadingPopUp.StartTime) <= studyBlock.StartTime && TimeSpan.Parse(addStudyBlockLoadingPopUp.EndTime) >= studyBlock.EndTime)
+                    {
+                        return;
+                    }
                 }
             }
 
-            StudyPlan.Instance.StudyBlocks.Add(new StudyBlock(addStudyBlockLoadingPopUp.Day, TimeSpan.Parse(addStudyBlockLoadingPopUp.StartTime), TimeSpan.Parse(addStudyBlockLoadingPopUp.EndTime)));
+            StudyBlocks.Add(new StudyBlock(addStudyBlockLoadingPopUp.Day, TimeSpan.Parse(addStudyBlockLoadingPopUp.StartTime), TimeSpan.Parse(addStudyBlockLoadingPopUp.EndTime)));
             return;
         }
 

@@ -1,5 +1,5 @@
 // Another version's Step 3 page logic (StudyPlan.Instance, Days, Step2AndLaterSetup, PlanGenerator, NavigationHelper,
-// CalendarView, Timer, BottomSheetManager, switchThemeService, Step3AvailabilityViewModel), moved unchanged out of
+// CalendarView, Timer, BottomSheetManager, switchThemeService, Step3AvailabilityViewModel), moved out of
 // Step3Availability.xaml.cs; it stays out of the build.
 using CommunityToolkit.Mvvm.ComponentModel;
 using StudyPlanner.Models;
@@ -26,6 +26,8 @@ namespace StudyPlanner.Views
         }
 
         // From InitializeComponent: the button whose only target is that version's Timer page
+        private void AddTimerButton()
+        {
             Button timerButton = new Button
             {
                 IsVisible = false,
@@ -35,6 +37,7 @@ namespace StudyPlanner.Views
             };
             timerButton.Clicked += GoToTimer;
             root.Children.Add(timerButton);
+        }
 
         protected override void OnAppearing()
         {
@@ -61,6 +64,7 @@ namespace StudyPlanner.Views
                             }
                             else
                             {
+                                GetBindingContext().StudyBlocks = new ObservableCollection<StudyBlock>();
                                 ObservableCollection<StudyBlock> DefaultStudyBlocks = new ObservableCollection<StudyBlock>
                                 {
                                     new StudyBlock(Days.Monday, TimeSpan.Parse("09:00"), TimeSpan.Parse("12:00")),
@@ -435,7 +439,7 @@ namespace StudyPlanner.Views
         /// <param name="e">Generic event arguments</param>
         private async void AddAvailability(object sender, EventArgs e)
         {
-            if (EditEnabled)
+            if (GetBindingContext() != null)
             {
                 await GetBindingContext().AddStudyBlockCommand.ExecuteAsync(null);
                 RefreshListView();
@@ -548,7 +552,7 @@ namespace StudyPlanner.Views
                             }
                             else
                             {
-                                Step2AndLaterSetup.Instance.CalculateMinMaxMaterialsReceived();
+                                await Step2AndLaterSetup.Instance.CalculateMinMaxMaterialsReceived();
 
                                 if (GetBindingContext().StudyBlocks.Count > 10)
                                 {
