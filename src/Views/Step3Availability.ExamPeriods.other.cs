@@ -1,5 +1,5 @@
 // Another version's Step 3 page logic (Student, Helpers.User, PeriodsClassic, PersonalEvent, its popups,
-// Step4Priorities, the weekly-hours sliders), moved unchanged out of Step3Availability.xaml.cs; out of the build.
+// Step4Priorities, the weekly-hours sliders), moved unchanged out of Step3Availability.RowTemplate.cs; out of the build.
 using CommunityToolkit.Maui;
 using CommunityToolkit.Maui.Alerts;
 using CommunityToolkit.Maui.Storage;

@@ -1,5 +1,0 @@
-namespace StudyPlanner.Views;
-
-public partial class MyPlan : ContentPage
-{
-}
