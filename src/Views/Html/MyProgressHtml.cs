@@ -12,12 +12,6 @@ namespace StudyPlanner.Views.Html
     using System.Collections.Generic;
     using System.Linq;
 
-    #line 2 "..\..\Views\Html\MyProgressHtml.cshtml"
-    using RazorTemplatePreprocessor.Runtime;
-
-    #line default
-    #line hidden
-
     #line 3 "..\..\Views\Html\MyProgressHtml.cshtml"
     using StudyPlanner.Models.Queries;
 

@@ -1,4 +1,4 @@
-namespace RazorTemplatePreprocessor.Runtime
+namespace StudyPlanner.Views.Html
 {
     // ------------------------------------------------------------------------
     // The default generated helper base class of the preprocessed Razor
