@@ -1,3 +1,4 @@
+using StudyPlanner.Models;
 using StudyPlanner.Services;
 using StudyPlanner.Utils;
 using StudyPlanner.ViewModels;
@@ -124,7 +125,7 @@ public partial class Homepage : ContentPage
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {
             await viewModel.Refresh();
-            await RootPage.NavigateFromMenu(4);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Subjects);
         });
     }
 
@@ -206,7 +207,7 @@ public partial class Homepage : ContentPage
         ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.OPENED_SUBJECTS_PAGE_FROM_HOMEPAGE);
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {
-            await RootPage.NavigateFromMenu(4);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Subjects);
         });
     }
     private async void priorityClick(HomepageViewModel obj)
@@ -214,7 +215,7 @@ public partial class Homepage : ContentPage
         ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.OPENED_PRIORITIES_PAGE_FROM_HOMEPAGE);
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {
-            await RootPage.NavigateFromMenu(5);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Priority);
         });
     }
     private async void availabilityClick(HomepageViewModel obj)
@@ -222,7 +223,7 @@ public partial class Homepage : ContentPage
         ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.OPENED_AVAILABILTY_PAGE_FROM_HOMEPAGE);
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {
-            await RootPage.NavigateFromMenu(6);
+            await RootPage.NavigateFromMenu((int)MenuItemType.Availability);
         });
     }
 

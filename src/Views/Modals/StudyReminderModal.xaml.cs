@@ -1,4 +1,5 @@
 using StudyPlanner;
+using StudyPlanner.Models;
 
 namespace StudyPlanner.Views.Modals;
 
@@ -16,7 +17,7 @@ public partial class StudyReminderModal
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {
             await Mopups.Services.MopupService.Instance.PopAsync(false);
-            await RootPage.NavigateFromMenu(8);
+            await RootPage.NavigateFromMenu((int)MenuItemType.History);
         });
     }
 
