@@ -5,7 +5,7 @@ using StudyPlanner.Models;
 using StudyPlanner.ViewModels;
 using StudyPlanner.ViewModels.GlobalBanner;
 using StudyPlanner.Views;
-using StudyPlanner.Views.GobalBanner;
+using StudyPlanner.Views.GlobalBanner;
 using StudyPlanner.Views.Html;
 
 namespace StudyPlanner.Tests;

@@ -1,4 +1,4 @@
-namespace StudyPlanner.Views.GobalBanner;
+namespace StudyPlanner.Views.GlobalBanner;
 using StudyPlanner.ViewModels.GlobalBanner;
 
 public partial class CovidWarning : ContentView
