@@ -140,7 +140,7 @@ namespace StudyPlanner.Services
 
         // Exams
 
-        public async Task<List<Exam>> IsExamDay(string date)
+        public async Task<List<Exam>> GetExamsOnDay(string date)
         {
             DateTime day = DateTime.Parse(date).Date;
             var exams = await database.QueryAsync<Exam>("SELECT * FROM Exam WHERE ExamDate >= ? AND ExamDate < ? ORDER BY ExamDate, Id", day.ToString("s"), day.AddDays(1).ToString("s"));

@@ -11,7 +11,7 @@ namespace StudyPlanner.Utils
         static readonly string MetaFileUrl = "https://www.elnorio.org.uk/elnorio/mystudyplan.meta";
 
         /// <summary> The version string returned when the meta file cannot be read. </summary>
-        const string UnknownVersion = "-1:-1";
+        public const string UnknownVersion = "-1:-1";
 
         static readonly HttpClient client = new HttpClient();
 

@@ -27,27 +27,26 @@ public class PlanGenerater
     {
         var DataStore = ServiceHelper.GetService<SQLiteDataStore>();
         List<Subject> subjects = await DataStore.GetSubjectsAsync();
-        List<HashObject> valuses = new();
+        List<HashObject> values = new();
         foreach (Subject s in subjects)
         {
-            int c = 0;
+            int examDatesHash = 0;
             if (s.Exams != null && s.Exams.Count > 0)
             {
                 foreach (Exam exam in s.Exams)
                 {
-                    c += exam.ExamDateTime.GetHashCode();
+                    examDatesHash += exam.ExamDateTime.GetHashCode();
                 }
             }
-            valuses.Add(new HashObject { id = s.Id.Value, range = s.PreferredSessionLength + c, num = s.Priority });
+            values.Add(new HashObject { id = s.Id.Value, range = s.PreferredSessionLength + examDatesHash, num = s.Priority });
         }
         List<StudyBlock> studyBlocks = await DataStore.GetStudyBlocksAsync();
         foreach (StudyBlock studyBlock in studyBlocks)
         {
-            valuses.Add(new HashObject { id = studyBlock.Id.Value , range = (studyBlock.EndDateTime - studyBlock.StartDateTime).TotalSeconds , num = studyBlock.StudyPerWeek });
+            values.Add(new HashObject { id = studyBlock.Id.Value , range = (studyBlock.EndDateTime - studyBlock.StartDateTime).TotalSeconds , num = studyBlock.StudyPerWeek });
         }
         // string.GetHashCode differs from one run of the app to the next: the stored hash must not
-        int hash = BitConverter.ToInt32(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(valuses))));
-        return hash; 
+        return BitConverter.ToInt32(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(Newtonsoft.Json.JsonConvert.SerializeObject(values))));
     }
 
     public async Task<List<ExamSession>> RegeneratePlan()
@@ -59,9 +58,9 @@ public class PlanGenerater
 
         var defaultBlock = await DataStore.GetDefaultStudyBlock();
 
-        var testFirstSubject = (await DataStore.GetSubjectsAsync()).Where(s => s.Priority > 0).FirstOrDefault();
+        var firstPrioritisedSubject = (await DataStore.GetSubjectsAsync()).Where(s => s.Priority > 0).FirstOrDefault();
 
-        if (defaultBlock == null || testFirstSubject == null)
+        if (defaultBlock == null || firstPrioritisedSubject == null)
         {
             await DataStore.CleanupExamSessionsAfterGenerating(startDate.ToString("s"));
             return resultSessions;
@@ -72,11 +71,11 @@ public class PlanGenerater
 
         List<Subject> subjects = await DataStore.GetSubjectsAsync();
         subjects = subjects.OrderByDescending(x => x.Priority).ToList();
-        Exam? TopExam = await DataStore.GetLastExam();
+        Exam? lastExam = await DataStore.GetLastExam();
         DateTime endDate = DateTime.Today;
-        if (TopExam != null)
+        if (lastExam != null)
         {
-            endDate = (DateTime)TopExam.ExamDateTime;
+            endDate = lastExam.ExamDateTime;
         }
 
 
@@ -135,8 +134,8 @@ public class PlanGenerater
                     studyLength = matchedBlock.SundayStudyLength; break;
             }
 
-            List<Exam> exam = await DataStore.IsExamDay(dt.ToString("s"));
-            bool isExamDay = IsExamDay(exam);
+            List<Exam> exams = await DataStore.GetExamsOnDay(dt.ToString("s"));
+            bool isExamDay = IsExamDay(exams);
 
             if (studyLength > 0)
             {
@@ -158,7 +157,7 @@ public class PlanGenerater
             {
                 if (isExamDay)
                 {
-                    foreach (var e in exam)
+                    foreach (var e in exams)
                     {
                         ExamSession examSession = new ExamSession
                         {
@@ -188,7 +187,7 @@ public class PlanGenerater
 
         foreach (var week in weeks)
         {
-            var firstItem = week.LastOrDefault()?.LastOrDefault();
+            var lastSessionOfWeek = week.LastOrDefault()?.LastOrDefault();
 
             var studyLength = 0;
 
@@ -196,11 +195,10 @@ public class PlanGenerater
 
             double totalP = 0;
 
-            foreach (var si in subjects)
+            foreach (var subject in subjects)
             {
-                var subject = si;
                 var lastSubjectExam = await DataStore.GetLastExamForSubject(subject.Id.Value);
-                if (DateTime.Parse(firstItem.SessionDate).Date <= lastSubjectExam.ExamDateTime.Date)
+                if (DateTime.Parse(lastSessionOfWeek.SessionDate).Date <= lastSubjectExam.ExamDateTime.Date)
                 {
                     totalP += subject.Priority + weight;
                 }
@@ -214,9 +212,8 @@ public class PlanGenerater
             }
 
 
-            foreach (var si in subjects)
+            foreach (var subject in subjects)
             {
-                var subject = si;
                 // Check if this subject is valud for this week. It should not past its last exam date
                 // This is done in the for loop above
                 var lastSubjectExam = await DataStore.GetLastExamForSubject(subject.Id.Value);
@@ -292,24 +289,24 @@ public class PlanGenerater
             }
         }
 
-        Dictionary<string, ExamSession> dc = new Dictionary<string, ExamSession>();
+        Dictionary<string, ExamSession> sessionsByDayAndSubject = new Dictionary<string, ExamSession>();
 
         foreach (var session in resultSessions)
         {
             if (session.Subject != null)
             {
-                if (dc.ContainsKey(session.SessionDate + session.Subject.Name))
+                if (sessionsByDayAndSubject.ContainsKey(session.SessionDate + session.Subject.Name))
                 {
-                    dc[session.SessionDate + session.Subject.Name].StudyLength += Constants.SessionLengthMins;
+                    sessionsByDayAndSubject[session.SessionDate + session.Subject.Name].StudyLength += Constants.SessionLengthMins;
                 }
                 else
                 {
-                    dc.Add(session.SessionDate + session.Subject.Name, session);
+                    sessionsByDayAndSubject.Add(session.SessionDate + session.Subject.Name, session);
                 }
             }
         }
 
-        resultSessions = dc.Values.ToList();
+        resultSessions = sessionsByDayAndSubject.Values.ToList();
 
         var planHash = await GetCurrentPlanHash();
 
@@ -322,20 +319,20 @@ public class PlanGenerater
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {
             LocalNotificationCenter.Current.CancelAll();
-            foreach (var add in result)
+            foreach (var session in result)
             {
-                if (add.IsUsedToCreatePlan)
+                if (session.IsUsedToCreatePlan)
                 {
                     DateTime d;
-                    d = DateTime.Parse(add.SessionDate).Date.AddHours(9);
+                    d = DateTime.Parse(session.SessionDate).Date.AddHours(9);
                     if (d > DateTime.Now)
                     {
-                        var notifiaction = new NotificationRequest
+                        var notification = new NotificationRequest
                         {
-                            NotificationId = add.Id.Value,
+                            NotificationId = session.Id.Value,
                             Title = "Study Reminder",
-                            Description = String.Format("{0}, is due for revision today", add.Subject.Name),
-                            ReturningData = add.Id.Value.ToString(), // Returning data when tapped on notification.
+                            Description = String.Format("{0}, is due for revision today", session.Subject.Name),
+                            ReturningData = session.Id.Value.ToString(), // Returning data when tapped on notification.
                             Schedule = new NotificationRequestSchedule
                                 {
                                         NotifyTime= d
@@ -343,7 +340,7 @@ public class PlanGenerater
                         };
                         try
                         {
-                            await LocalNotificationCenter.Current.Show(notifiaction);
+                            await LocalNotificationCenter.Current.Show(notification);
                         }
                         catch (Exception)
                         {
@@ -353,8 +350,7 @@ public class PlanGenerater
             }
         });
 
-        var backgroundTracker = ServiceHelper.GetService<IFirebaseEventTracker>();
-        backgroundTracker.SendEvent(FirebaseEvents.PLAN_GENERATED);
+        ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.PLAN_GENERATED);
         MessagingCenter.Send(this, Events.GENERATOR_FINISHED);
         return result;
     }

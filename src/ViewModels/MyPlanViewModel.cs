@@ -95,14 +95,14 @@ namespace StudyPlanner.ViewModels
         {
             ELNORIOMetaFile meta = new ELNORIOMetaFile();
 
-            string liveVerion = await meta.getRemoteVersionStr();
-            if (!"-1:-1".Equals(liveVerion)){
-                if (!Preferences.Get("live_version", liveVerion).Equals(liveVerion))
+            string liveVersion = await meta.getRemoteVersionStr();
+            if (!ELNORIOMetaFile.UnknownVersion.Equals(liveVersion)){
+                if (!Preferences.Get("live_version", liveVersion).Equals(liveVersion))
                 {
                     var page = new MyPlanELNORIOWarning();
                     await MopupService.Instance.PushAsync(page);
                 }
-                Preferences.Set("live_version", liveVerion);
+                Preferences.Set("live_version", liveVersion);
             }
         }
         
@@ -125,8 +125,8 @@ namespace StudyPlanner.ViewModels
                }
 
                
-               int tdcount = await DataStore.CountExamsSessionsOnToday();
-               if (tdcount > 0)
+               int todayCount = await DataStore.CountExamsSessionsOnToday();
+               if (todayCount > 0)
                {
                    NothingToday = false;
                }
@@ -148,46 +148,46 @@ namespace StudyPlanner.ViewModels
 
                 var items = await DataStore.ScrollExamSessions(pageSize, offset);
                 
-                var duds = items.LastOrDefault();
-                if(duds != null)
+                var lastSession = items.LastOrDefault();
+                if(lastSession != null)
                 {
-                    lastDate = duds.SessionDate; // this allows for ordered pagination
+                    lastDate = lastSession.SessionDate; // this allows for ordered pagination
                 }
-                var tmp = new InfiniteScrollCollection<ExamSessionGrouping>();
-                IEnumerable<IGrouping<string, ExamSession>> test = items.GroupBy(item => item.SessionDateStr);                
+                var groupings = new InfiniteScrollCollection<ExamSessionGrouping>();
+                IEnumerable<IGrouping<string, ExamSession>> sessionsByDay = items.GroupBy(item => item.SessionDateStr);                
 
-                foreach(var group in test){
-                    string head = group.Key;
-                    Style s = (Style)Application.Current.Resources["ListLabelPill"];
-                    DateTime x = DateTime.Parse(group.Key).Date;
-                    if (x == DateTime.Today)
+                foreach(var group in sessionsByDay){
+                    string heading = group.Key;
+                    Style headingStyle = (Style)Application.Current.Resources["ListLabelPill"];
+                    DateTime day = DateTime.Parse(group.Key).Date;
+                    if (day == DateTime.Today)
                     {
-                        head = "Today";
-                        s = (Style)Application.Current.Resources["ListLabelPillToday"];
+                        heading = "Today";
+                        headingStyle = (Style)Application.Current.Resources["ListLabelPillToday"];
                     }
 
-                        var exams = await DataStore.IsExamDay(x.ToString("s"));
+                        var exams = await DataStore.GetExamsOnDay(day.ToString("s"));
 
-                        ExamSessionGrouping esg = new ExamSessionGrouping() { Heading = head, HeadingStyle = s };
+                        ExamSessionGrouping esg = new ExamSessionGrouping() { Heading = heading, HeadingStyle = headingStyle };
 
                         for (int i = 0; i < group.Count(); i++)
                         {
-                            var sess = group.ElementAt(i);
+                            var session = group.ElementAt(i);
 
                             if (i == group.Count() - 1)
                             {
-                                sess.IsExamDay = PlanGenerater.IsExamDay(exams);
-                                sess.ExamDayExams = exams;
+                                session.IsExamDay = PlanGenerater.IsExamDay(exams);
+                                session.ExamDayExams = exams;
                             }
 
-                            esg.Sessions.Add(sess);
+                            esg.Sessions.Add(session);
                         }
 
-                        tmp.Add(esg);
+                        groupings.Add(esg);
                     }
                 
                 Sessions.Clear();
-                Sessions.AddRange(tmp);
+                Sessions.AddRange(groupings);
 
             });
         }
@@ -209,9 +209,7 @@ namespace StudyPlanner.ViewModels
             uplimit = uplimit.AddDays(numberOfGroups);
             string last = uplimit.ToString("s");
 
-            int output = await DataStore.CountExamsSessionsBetweenDate(lastDate, last, firstLoad);
-
-            return output;
+            return await DataStore.CountExamsSessionsBetweenDate(lastDate, last, firstLoad);
         }
 
         private async Task<IEnumerable<ExamSessionGrouping>> Sessions_OnLoadMore()
@@ -223,46 +221,46 @@ namespace StudyPlanner.ViewModels
             
             var items = await DataStore.ScrollExamSessions(pageSize, offset);
 
-            var duds = items.LastOrDefault();
-            if (duds != null)
+            var lastSession = items.LastOrDefault();
+            if (lastSession != null)
             {
-                lastDate = duds.SessionDate; // this allows for ordered pagination
+                lastDate = lastSession.SessionDate; // this allows for ordered pagination
             }
             else
             {
                 lastDate = DateTime.Parse(lastDate).AddDays(NumberOfGroupsToDisplayAtATime).ToString("s");
             }
-            var tmp = new ObservableCollection<ExamSessionGrouping>();
-            IEnumerable<IGrouping<string, ExamSession>> test = items.GroupBy(item => item.SessionDateStr);
+            var groupings = new ObservableCollection<ExamSessionGrouping>();
+            IEnumerable<IGrouping<string, ExamSession>> sessionsByDay = items.GroupBy(item => item.SessionDateStr);
 
-            foreach (var group in test)
+            foreach (var group in sessionsByDay)
             {
 
-                DateTime head = DateTime.Parse(group.Key).Date;
+                DateTime day = DateTime.Parse(group.Key).Date;
 
-                var exams = await DataStore.IsExamDay(head.ToString("s"));
+                var exams = await DataStore.GetExamsOnDay(day.ToString("s"));
 
                 ExamSessionGrouping esg = new ExamSessionGrouping() { Heading = group.Key, HeadingStyle = (Style)Application.Current.Resources["ListLabelPill"] };
 
                 for (int i = 0; i < group.Count(); i++)
                 {
-                    var sess = group.ElementAt(i);
+                    var session = group.ElementAt(i);
 
                     if (i == group.Count() -1)
                     {
-                        sess.IsExamDay = PlanGenerater.IsExamDay(exams);
-                        sess.ExamDayExams = exams;
+                        session.IsExamDay = PlanGenerater.IsExamDay(exams);
+                        session.ExamDayExams = exams;
                     }
 
-                    esg.Sessions.Add(sess);
+                    esg.Sessions.Add(session);
                 }
 
-                tmp.Add(esg);
+                groupings.Add(esg);
             }
 
             IsBusy = false;
 
-            return tmp;
+            return groupings;
         }
     }
 }

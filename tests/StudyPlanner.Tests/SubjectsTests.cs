@@ -114,7 +114,7 @@ public class SubjectsTests
         var subject = Assert.Single(await app.Data.GetSubjectsAsync());
         Assert.Equal("Mathematics", subject.Name);
         Assert.Equal("Paper 2@2031-06-09T00:00:00", subject.Exams.Single().Name + "@" + subject.Exams.Single().ExamDate);
-        Assert.Empty(await app.Data.IsExamDay("2031-05-20T00:00:00"));
+        Assert.Empty(await app.Data.GetExamsOnDay("2031-05-20T00:00:00"));
         Assert.Same(page, app.Shown);
         Assert.Equal("Mathematics", model.Subjects.Single().Name);
     }
@@ -205,7 +205,7 @@ public class SubjectsTests
 
         Assert.False(model.IsEditModeOn);
         Assert.Equal("Maths", Assert.Single(await app.Data.GetSubjectsAsync()).Name);
-        Assert.Empty(await app.Data.IsExamDay("2031-06-02T00:00:00"));
+        Assert.Empty(await app.Data.GetExamsOnDay("2031-06-02T00:00:00"));
         Assert.Equal("Maths", Assert.Single(await app.Data.GetExamSessions(false)).Subject.Name);
         Assert.Equal("Maths", model.Subjects.Single().Name);
     }
