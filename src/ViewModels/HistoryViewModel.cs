@@ -33,9 +33,9 @@ namespace StudyPlanner.ViewModels
         {
             await Microsoft.Maui.ApplicationModel.MainThread.InvokeOnMainThreadAsync(async () =>
             {
-                var tmp = await DataStore.GetOldExamSessions();
+                var oldSessions = await DataStore.GetOldExamSessions();
 
-                if (tmp.Count == 0)
+                if (oldSessions.Count == 0)
                 {
                     HasNoHistory = true;
                 }
@@ -44,18 +44,18 @@ namespace StudyPlanner.ViewModels
                     HasNoHistory = false;
                 }
 
-                List<ExamSessionGrouping> test = new List<ExamSessionGrouping>();
+                List<ExamSessionGrouping> groupings = new List<ExamSessionGrouping>();
 
-                foreach (var group in tmp.GroupBy(item => item.SessionDateStr))
+                foreach (var group in oldSessions.GroupBy(item => item.SessionDateStr))
                 {
-                    ExamSessionGrouping x = new ExamSessionGrouping() { Heading = group.Key };
-                    foreach (var sess in group)
+                    ExamSessionGrouping grouping = new ExamSessionGrouping() { Heading = group.Key };
+                    foreach (var session in group)
                     {
-                        x.Sessions.Add(sess);
+                        grouping.Sessions.Add(session);
                     }
-                    test.Add(x);
+                    groupings.Add(grouping);
                 }
-                Sessions = test;
+                Sessions = groupings;
             });
         }
     }

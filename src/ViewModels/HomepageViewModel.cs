@@ -115,8 +115,8 @@ namespace StudyPlanner.ViewModels{
             Application.Current.Resources["DynPDashboardIcon"] = Application.Current.Resources["DashboardIcon"];
             Application.Current.Resources["DynPDashboardIconBlack"] = Application.Current.Resources["DashboardIconBlack"];
 
-            var prioritisedSubjects = subjects.Where(x => x.Priority > 0).FirstOrDefault();
-            if (prioritisedSubjects == null)
+            var prioritisedSubject = subjects.Where(x => x.Priority > 0).FirstOrDefault();
+            if (prioritisedSubject == null)
             {
                 PrioritiesCompleted = false;
             }else{
@@ -139,9 +139,9 @@ namespace StudyPlanner.ViewModels{
             Application.Current.Resources["DynEDashboardIconBlack"] = Application.Current.Resources["DashboardIconBlack"];
         }
 
-        var tmp = await DataStore.GetTodaysExamSessions();
+        var todaysSessions = await DataStore.GetTodaysExamSessions();
 
-        if (tmp.Count == 0)
+        if (todaysSessions.Count == 0)
         {
             NothingToday = true;
         }
@@ -150,18 +150,18 @@ namespace StudyPlanner.ViewModels{
             NothingToday = false;
         }
 
-        List<ExamSessionGrouping> test = new List<ExamSessionGrouping>();
+        List<ExamSessionGrouping> groupings = new List<ExamSessionGrouping>();
 
-        foreach (var group in tmp.GroupBy(item => item.SessionDateStr))
+        foreach (var group in todaysSessions.GroupBy(item => item.SessionDateStr))
         {
-            ExamSessionGrouping x = new ExamSessionGrouping() { Heading = group.Key };
-            foreach (var sess in group)
+            ExamSessionGrouping grouping = new ExamSessionGrouping() { Heading = group.Key };
+            foreach (var session in group)
             {
-                x.Sessions.Add(sess);
+                grouping.Sessions.Add(session);
             }
-            test.Add(x);
+            groupings.Add(grouping);
         }
-        Sessions = test;
+        Sessions = groupings;
         
             });
         }
