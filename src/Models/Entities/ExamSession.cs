@@ -32,7 +32,7 @@ namespace StudyPlanner.Models.Entities
             set
             {
                 studyLength = value;
-                Progress = (float)(studiedTimeLength / (StudyLength * 60f));
+                Progress = studiedTimeLength / (StudyLength * 60f);
                 if (Progress >= 1) { TimeRemaining = "Completed"; } else {
                     TimeRemaining = $"Time Remaining: {(TimeSpan.FromMinutes(StudyLength) - TimeSpan.FromSeconds(studiedTimeLength)).ToString(@"hh\:mm\:ss")}";
                 }
@@ -49,7 +49,7 @@ namespace StudyPlanner.Models.Entities
             set
             {
                 studiedTimeLength = value;
-                Progress = (float)(studiedTimeLength / (StudyLength * 60f));
+                Progress = studiedTimeLength / (StudyLength * 60f);
                 if (Progress >= 1) { TimeRemaining = "Completed"; } else
                 {
                     TimeRemaining = $"Time Remaining: {(TimeSpan.FromMinutes(StudyLength) - TimeSpan.FromSeconds(studiedTimeLength)).ToString(@"hh\:mm\:ss")}";

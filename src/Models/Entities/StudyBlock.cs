@@ -54,8 +54,7 @@ namespace StudyPlanner.Models.Entities
         {
             get
             {
-                int totalLength = MondayStudyLength + TuesdayStudyLength + WednesdayStudyLength + ThursdayStudyLength + FridayStudyLength + SaturdayStudyLength + SundayStudyLength;
-                return totalLength;
+                return MondayStudyLength + TuesdayStudyLength + WednesdayStudyLength + ThursdayStudyLength + FridayStudyLength + SaturdayStudyLength + SundayStudyLength;
             }
         }
 

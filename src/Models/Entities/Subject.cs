@@ -98,7 +98,7 @@ namespace StudyPlanner.Models.Entities
             get
             {
                 Exam? nextexam = Exams.Where(x => x.ExamDateTime.Date >= DateTime.Today).OrderBy(x => x.ExamDateTime).FirstOrDefault();
-                if (nextexam != null) { return ((DateTime)nextexam.ExamDateTime).Date; }
+                if (nextexam != null) { return nextexam.ExamDateTime.Date; }
                 return null;
             }
         }
