@@ -107,7 +107,7 @@ namespace StudyPlanner.Views
             viewModel.IsBusy = true;
         }
 
-        private async Task<bool> checkCalenderPermission()
+        private async Task<bool> checkCalendarPermission()
         {
             PermissionStatus status = await Permissions.CheckStatusAsync<Permissions.CalendarWrite>();
 
@@ -156,9 +156,9 @@ namespace StudyPlanner.Views
                     foreach (var group in (await viewModel.DataStore.GetExamSessions(true)).GroupBy(session => session.SessionDateStr))
                     {
                         var grouping = new ExamSessionGrouping { Heading = group.Key };
-                        foreach (var by in group)
+                        foreach (var session in group)
                         {
-                            grouping.Sessions.Add(by);
+                            grouping.Sessions.Add(session);
                         }
                         examGrouping.Add(grouping);
                     }
@@ -236,7 +236,7 @@ namespace StudyPlanner.Views
                      * if not prompt for perms
                      * 
                      */
-                    if(await checkCalenderPermission())
+                    if(await checkCalendarPermission())
                     {
                         ICalendarStore addToCalendarService = ServiceHelper.GetService<ICalendarStore>();
 

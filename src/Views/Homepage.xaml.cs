@@ -32,7 +32,7 @@ public partial class Homepage : ContentPage
         MessagingCenter.Subscribe<FirstInstanceModal>(this, Events.OPEN_MY_EXAMS_STORE, openStore);
         MessagingCenter.Subscribe<Step1Subjects>(this, Events.AUTODETECT_MY_EXAMS_ON_SUBJECT_PAGE, foregroundDetect);
         MessagingCenter.Subscribe<iOSEventInterface>(this, Events.AUTODETECT_MY_EXAMS_ON_SUBJECT_PAGE, foregroundDetect);
-        MessagingCenter.Subscribe<App, string>(this,Events.NOTIFICATION_TAP, notifcationTapped);
+        MessagingCenter.Subscribe<App, string>(this,Events.NOTIFICATION_TAP, notificationTapped);
         Init();
     }
 
@@ -41,7 +41,7 @@ public partial class Homepage : ContentPage
         await viewModel.Refresh();
     }
 
-    private async void notifcationTapped(App arg1, string arg2)
+    private async void notificationTapped(App arg1, string arg2)
     {
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {

@@ -18,8 +18,6 @@ namespace StudyPlanner.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MenuPage : ContentPage
 	{
-		private const int V = 1;
-
 		DebounceHandler debounce = new DebounceHandler();
 		private ObservableCollection<HomeMenuItem> menuItems;
 
@@ -258,8 +256,8 @@ namespace StudyPlanner.Views
 			}
 
 			RootPage.IsPresented = false;
-			var index = obj as string;
-			if (index.Equals("privacy"))
+			var tab = obj as string;
+			if (tab.Equals("privacy"))
 			{
 				ServiceHelper.GetService<IFirebaseEventTracker>().SendEvent(FirebaseEvents.PRIVACY_POLICY_OPENED_FROM_HAMBURGER);
 				await MainThread.InvokeOnMainThreadAsync(async () =>
@@ -267,14 +265,14 @@ namespace StudyPlanner.Views
 					await Navigation.PushModalAsync(new NavigationPage(new PrivacyPolicyPage()));
 				});
 			}
-			else if (index.Equals("accessibility"))
+			else if (tab.Equals("accessibility"))
 			{
 				await MainThread.InvokeOnMainThreadAsync(async () =>
 				{
 					await Navigation.PushModalAsync(new NavigationPage(new AccessibilityPage()));
 				});
 			}
-			else if (index.Equals("report"))
+			else if (tab.Equals("report"))
 			{
 				var tracker = ServiceHelper.GetService<IFirebaseEventTracker>();
 				tracker.SendEvent(FirebaseEvents.REPORT_AN_ISSUE_CLICKED);
@@ -306,12 +304,12 @@ namespace StudyPlanner.Views
 				});
 			}
 
-            if (index.Equals("darkmode"))
+            if (tab.Equals("darkmode"))
 			{
                 Microsoft.Maui.Controls.Application.Current.UserAppTheme = AppTheme.Dark;
                 Microsoft.Maui.Storage.Preferences.Default.Set("theme", "dark");
             }
-            else if (index.Equals("lightmode"))
+            else if (tab.Equals("lightmode"))
 			{
 
                 Microsoft.Maui.Controls.Application.Current.UserAppTheme = AppTheme.Light;
