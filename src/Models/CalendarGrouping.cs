@@ -7,6 +7,6 @@ namespace StudyPlanner.Models
     {
         public string Heading { get; set; }
 
-        public List<Calendar> MenuItems => this;
+        public List<Calendar> Calendars => this;
     }
 }

@@ -138,10 +138,10 @@ namespace StudyPlanner.ViewModels
                     break;
                 }
 
-                int oldStudyTimeLength = (int)DateTime.Now.Subtract(start).TotalSeconds;
+                int studiedSeconds = (int)DateTime.Now.Subtract(start).TotalSeconds;
 
                 int sessionDurationSecs = Session.StudyLength * 60;
-                if (oldStudyTimeLength >= sessionDurationSecs)
+                if (studiedSeconds >= sessionDurationSecs)
                 {
                     Session.StudiedTimeLength = sessionDurationSecs;
 
@@ -159,9 +159,9 @@ namespace StudyPlanner.ViewModels
                     break;
                 }
 
-                Session.StudiedTimeLength = oldStudyTimeLength;
+                Session.StudiedTimeLength = studiedSeconds;
 
-                TimeSpan ts2 = TimeSpan.FromSeconds(oldStudyTimeLength);
+                TimeSpan ts2 = TimeSpan.FromSeconds(studiedSeconds);
                 StudyTime = ts2.ToString("hh':'mm':'ss");
             }
 

@@ -15,11 +15,11 @@ namespace StudyPlanner.ViewModels
             set => SetProperty(ref items, value);
         }
 
-        public SelectCalendarViewModel(IEnumerable<Calendar> items)
+        public SelectCalendarViewModel(IEnumerable<Calendar> calendars)
         {
-            IOrderedEnumerable<IGrouping<string, Calendar>>? groups = items.Where(item => !item.IsReadOnly).OrderBy(item => item.Name).OrderBy(item => item.AccountName).GroupBy(item => item.AccountName).OrderBy(item => item.Key);
+            IOrderedEnumerable<IGrouping<string, Calendar>>? groups = calendars.Where(item => !item.IsReadOnly).OrderBy(item => item.Name).OrderBy(item => item.AccountName).GroupBy(item => item.AccountName).OrderBy(item => item.Key);
 
-            var menuitems = new List<CalendarGrouping>();
+            var groupings = new List<CalendarGrouping>();
 
             foreach (IGrouping<string, Calendar>? group in groups)
             {
@@ -28,14 +28,14 @@ namespace StudyPlanner.ViewModels
                     Heading = group.Key,
                 };
 
-                foreach (Calendar? i in group)
+                foreach (Calendar? calendar in group)
                 {
-                    calendargroup.MenuItems.Add(i);
+                    calendargroup.Calendars.Add(calendar);
                 }
 
-                menuitems.Add(calendargroup);
+                groupings.Add(calendargroup);
             }
-            Items = menuitems;
+            Items = groupings;
         }
     }
 }

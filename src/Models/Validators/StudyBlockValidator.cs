@@ -27,21 +27,21 @@ namespace StudyPlanner.Models.Validators
             return true;
         }
 
-        private bool checkOnlyBlockInRange(StudyBlock arg)
+        private bool checkOnlyBlockInRange(StudyBlock studyBlock)
         {
             SQLiteDataStore DataStore = ServiceHelper.GetService<SQLiteDataStore>();
-            bool status = false;
-            DateTime dt = arg.StartDateTime;
-            while (dt <= arg.EndDateTime)
+            bool overlapFound = false;
+            DateTime dt = studyBlock.StartDateTime;
+            while (dt <= studyBlock.EndDateTime)
             {
-                Task<List<StudyBlock>> x = Task.Run(async () => {
-                    return await DataStore.FindStudyBlocksInRange(dt.ToString("s"), arg.Id);
+                Task<List<StudyBlock>> blocksInRange = Task.Run(async () => {
+                    return await DataStore.FindStudyBlocksInRange(dt.ToString("s"), studyBlock.Id);
                 });
-                x.Wait();
-                if (x.Result.Count > 0) { status = true; }
+                blocksInRange.Wait();
+                if (blocksInRange.Result.Count > 0) { overlapFound = true; }
                 dt = dt.AddDays(1);
             }
-            if (status) { return false; }
+            if (overlapFound) { return false; }
             return true;
         }
     }
