@@ -12,7 +12,7 @@ public partial class Step2Priority : ContentPage
     public Step2Priority()
     {
         InitializeComponent();
-        this.SetValue(global::Microsoft.Maui.Controls.NavigationPage.HasBackButtonProperty, false);
+        NavigationPage.SetHasBackButton(this, false);
         BindingContext = viewModel = new Step2ViewModel();
     }
 
