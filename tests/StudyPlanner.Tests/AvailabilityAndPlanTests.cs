@@ -10,9 +10,9 @@ namespace StudyPlanner.Tests;
 
 public class AvailabilityAndPlanTests
 {
-    static readonly DateTime Today = DateTime.Today;
+    static DateTime Today => DateTime.Today;
     // the Monday of next week: a full week inside the plan
-    static readonly DateTime Week = Today.AddDays(7 - ((int)Today.DayOfWeek + 6) % 7);
+    static DateTime Week => Today.AddDays(7 - ((int)Today.DayOfWeek + 6) % 7);
     static readonly string[] Days = { "Monday", "Tuesday", "Wednesday", "Thursday", "Friday", "Saturaday", "Sunday" };
 
     static async Task<TestApp> Start(params (string Name, double Priority, DateTime Exam, int Preferred)[] subjects)

@@ -15,7 +15,7 @@ namespace StudyPlanner.Tests;
 
 public class HomePlanTimerTests
 {
-    static readonly DateTime Today = DateTime.Today;
+    static DateTime Today => DateTime.Today;
     static string Day(int days) => Today.AddDays(days).ToString("s");
     static Dictionary<int, NotificationRequest> Reminders => LocalNotificationCenter.Current.Scheduled;
     static IEnumerable<T> Popups<T>() => MopupService.Instance.PopupStack.OfType<T>();

@@ -14,7 +14,7 @@ namespace StudyPlanner.Tests;
 
 public class ProgressHistoryExportTests
 {
-    static readonly DateTime Today = DateTime.Today;
+    static DateTime Today => DateTime.Today;
 
     static async Task<TestApp> StartWithPlan()
     {
